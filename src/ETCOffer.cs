@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ETCOffer : ETCData
+{
+	public ETCGameController.GameState type;
+}

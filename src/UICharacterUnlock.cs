@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UICharacterUnlock : ETCUIObject {
+
+	/// <summary>
+	/// Closes the notice.
+	/// </summary>
+	public void OnButtonAccept () {
+		HideSelf();
+	}
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Reward shown after rating, always offering the character at index 11.
+/// </summary>
+public class UIRateUsReward : ETCPopUp {
+
+	public ETCCharacterData character {
+		get { return Singleton<ETCCharacterManager>.instance.GetCharacter(11); }
+	}
+	
+	public void OnButtonPlay () {
+		Singleton<GameValueManager>.instance.SelectCharacter(character.index);
+		Singleton<ETCGameController>.instance.SetState(ETCGameController.GameState.Main);
+	}
+
+	public void OnButtonShare () {
+		// Builds the framed character object for the screenshot layer and hides it when the
+		// capture comes back.
+		ScreenShotLotteryReveal reveal = Singleton<ETCUIController>.instance.InstantiateUIObject("UITools/ScreenShotLotteryReveal").GetComponent<ScreenShotLotteryReveal>();
+		reveal.SetCharacter(character, 1);
+		Singleton<PYScreenShotController>.instance.TakeScreenShot(
+			Singleton<GameLayerController>.instance.GetLayer(GameLayerController.GameLayerMask.ScreenShot).cam,
+			Vector3.zero,
+			ETCConstants.ScreenShotSize,
+			delegate (Texture2D tex) {
+				reveal.gameObject.SetActive(false);
+
+				AnalyticsManager.Instance.LogShareScreenshot(AnalyticsManager.ScreenshotLocation.RateReward);
+				// The localization key is passed unchanged, with no character name substituted.
+				Singleton<ETCGameController>.instance.ShareLastScreenshot("SHARING_CHAR_UNLOCK");
+			}
+		);
+	}
+	
+	public void OnButtonExit () {
+		HideSelf();
+	}
+}
