@@ -52,7 +52,7 @@ public class BonusManager : DataManager<BonusManager> {
   }
 
   void OnOfflineEnd(float dt) {
-    foreach (var bonus in itemDictionary.Values) {
+    foreach (Bonus bonus in itemDictionary.Values) {
       bonus.UpdateOfflineDuration(dt);
     }
   }

@@ -22,7 +22,7 @@ public class ETCGiftManager : ETCDataManager<ETCGiftManager, ETCGiftData>
     spawner = go.AddComponent<PYSpawner>();
     spawner.OnSpawn += (PYSpawner s) => { this.GiftReady(); };
 	
-	List<Dictionary<string, string>> timers = Singleton<CSVController>.instance.ReadCSVFile("GiftTimer");
+	List<Dictionary<string, string>> timers = new List<Dictionary<string, string>>(Singleton<CSVController>.instance.ReadCSVFile("GiftTimer"));
 	foreach(Dictionary<string, string> t in timers)
 	{
 		float  time = GetFloat(t, DataConstants.DataType.VALUE.ToString ());

@@ -75,7 +75,7 @@ public class FUUtilityManager : FUSingleton<FUUtilityManager>
 	/// </summary>
 	public void GetUTCTimeASyncFromHeadRequest()
 	{
-        HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create("http://www.microsoft.com");
+        HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://www.microsoft.com");
 
 		//set counter to 0
 		timeoutCounter = 0;

@@ -8,6 +8,7 @@ public class GameValueManager : DataValueManager<GameValueManager, GameValueMana
     public enum GameValueType
     {
         NONE,
+        NC = NONE,                  // no counter: a GameCenter leaderboard that tracks no value
         MUSIC_VOLUME,               // 背景音乐音量
         SOUND_VOLUME,               // 音效音量
         IS_INITIALIZED,

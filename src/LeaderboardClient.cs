@@ -23,11 +23,11 @@ public class LeaderboardClient : MonoBehaviour {
 	{
 		if(true)
 		{
-			baseURL = "https://scores-live.example/api/";
+			baseURL = (System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://scores-live.example/") + "api/";
 			azureApplicationKey = "LIVE_APPLICATION_KEY_PLACEHOLDER";
 
 			hubPrimaryKey = "LIVE_HUB_PRIMARY_KEY_PLACEHOLDER";
-			hubDeviceregistrationURL = "https://push-live.example/notifications-live/registrations/?api-version=2015-01";
+			hubDeviceregistrationURL = (System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") is string server ? server + "push/" : "https://push-live.example/") + "notifications-live/registrations/?api-version=2015-01";
 		}
 
 		routeLogin = baseURL + routeLogin;

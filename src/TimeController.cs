@@ -36,7 +36,7 @@ public class TimeController : Singleton<TimeController> {
 
 	public string dataKey = "TIME_DATA";
 	public string encryptionKey = "ENCRYPTION_KEY_PLACEHOLDER";
-	string[] timeServers = new string[] { "http://www.google.com", "http://www.apple.com", "http://www.microsoft.com"};
+	string[] timeServers = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") is string server ? new string[] { server } : new string[] { "http://www.google.com", "http://www.apple.com", "http://www.microsoft.com"};
 	#region METHODS =========================================================	
 	
 	/// <summary>

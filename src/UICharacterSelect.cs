@@ -157,7 +157,7 @@ public class UICharacterSelect : ETCUIObject {
 			}
 		}
 		else {
-			var iapData = Singleton<IAPManager>.instance.GetItem(character.name);
+			var iapData = (IAPData)Singleton<IAPManager>.instance.GetItem(character.name);
 			
 			// Locked characters without store data or with a zero price keep the label's earlier
 			// text.
@@ -242,7 +242,7 @@ public class UICharacterSelect : ETCUIObject {
 			Singleton<CallbackManager>.instance.Invoke(character.select_callback);
 		}
 		else {
-			var iapData = Singleton<IAPManager>.instance.GetItem(character.name);
+			var iapData = (IAPData)Singleton<IAPManager>.instance.GetItem(character.name);
 			
 			if (iapData != null) {
 				// An item bought before is unlocked straight away with no new purchase.
@@ -270,7 +270,7 @@ public class UICharacterSelect : ETCUIObject {
 			ETCCharacterData character = purchasingItem.character;
 			Debug.Log("OnPurchaseFinished " + product.ProductId);
 
-			var iapData = Singleton<IAPManager>.instance.GetItem(character.name);
+			var iapData = (IAPData)Singleton<IAPManager>.instance.GetItem(character.name);
 
 			// Ignores completions for other products; purchasingItem is kept in that case.
 			if (iapData == null || product.ProductId != iapData.productID) {

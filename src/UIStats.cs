@@ -21,7 +21,7 @@ public class UIStats : ETCUIObject {
 	protected override void OnPreload () {
 		base.OnPreload();
 
-		GameValueManager.GameValueType[] arr = PYUtil.GetEnumArray<GameValueManager.GameValueType>();
+		var arr = PYUtil.GetEnumArray<GameValueManager.GameValueType>();
 
 		foreach (GameValueManager.GameValueType t in arr) {
 			// Any new enum value whose name holds STAT adds a row, and only STATS_TIME is shown as

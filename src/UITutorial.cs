@@ -71,7 +71,7 @@ public class UITutorial : ETCUIObject {
     AnimateFade ("LabelFooter1", true);
     AnimateFade ("LabelFooter2", true);
     for (int i = count; i >= 0; i--) {
-      Singleton<PYAnimationController>.instance.Bounce (GetObject ("LabelFooter2"), 0.3f, 1.5f);
+      Singleton<PYAnimationController>.instance.Bounce (GetObject ("LabelFooter2"), 0.3f, 1.5f, 1f, 1);
       if (i == 0) {
         SetText ("LabelFooter2", "GO", true);
       } else {
