@@ -1,5 +1,6 @@
 // The host's scenes: builds in code the objects, components and inspector links a Unity scene file would hold.
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -86,6 +87,7 @@ namespace Host
 				if (layer == Default)
 				{
 					cam.tag = "MainCamera";
+					cam.transform.localPosition = new Vector3(0f, 0f, -10f);
 					cam.AddComponent<Camera2DFollow>();
 				}
 			}
@@ -168,6 +170,12 @@ namespace Host
 			var profiles = Make("LBProfileManager");
 			var leaderboard = profiles.AddComponent<LBProfileManager>();
 			leaderboard.clientManager = profiles.AddComponent<LeaderboardClient>();
+			// A scene file holds an instance for every serializable class field, made without its constructor
+			// (strings empty, the Dictionary left null): the profile before any sign-in.
+			leaderboard.profile = (LBProfile)RuntimeHelpers.GetUninitializedObject(typeof(LBProfile));
+			foreach (var field in typeof(LBProfile).GetFields())
+				if (field.FieldType == typeof(string))
+					field.SetValue(leaderboard.profile, "");
 			Single<FUUtilityManager>();
 			Single<PYTapController>();
 

@@ -101,7 +101,7 @@ namespace Host
 			}
 			var found = Active<Transform>()
 				.Select(t => t.gameObject)
-				.Where(go => string.Equals(go.name, name, StringComparison.OrdinalIgnoreCase) && TakesInput(go))
+				.Where(go => string.Equals(go.name.Replace("(Clone)", ""), name.Replace("(Clone)", ""), StringComparison.OrdinalIgnoreCase) && TakesInput(go))
 				.Where(go => screenName == null || MatchesScreen(ScreenOf(go), screenName))
 				.ToList();
 			// NGUI hits colliders; an object without one is only taken when nothing with one matches.

@@ -196,10 +196,11 @@ namespace UnityEngine.StandIn
                 }
             }
 
-            foreach (var b in Behaviours()) if (b.isOn && b.started && !b.destroyed) Messages.Magic(b, "Update");
+            var updating = Behaviours();
+            foreach (var b in updating) if (b.isOn && b.started && !b.destroyed) Messages.Magic(b, "Update");
             Invokes.Pass();
             Coroutines.Pass(false);
-            foreach (var b in Behaviours()) if (b.isOn && b.started && !b.destroyed) Messages.Magic(b, "LateUpdate");
+            foreach (var b in updating) if (b.isOn && b.started && !b.destroyed) Messages.Magic(b, "LateUpdate");
             Physics.CheckTriggers();
             Coroutines.Pass(true);
 

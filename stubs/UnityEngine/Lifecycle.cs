@@ -73,9 +73,17 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); return null; }
         }
 
+        static readonly Dictionary<(Type, string), MethodInfo> magicCache = new Dictionary<(Type, string), MethodInfo>();
+        internal static MethodInfo FindNoArgs(Type type, string name)
+        {
+            if (!magicCache.TryGetValue((type, name), out var m))
+                magicCache[(type, name)] = m = Find(type, name).FirstOrDefault(x => x.GetParameters().Length == 0);
+            return m;
+        }
+
         internal static object Magic(Component c, string name)
         {
-            var m = Find(c.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
+            var m = FindNoArgs(c.GetType(), name);
             return m == null ? null : Invoke(c, m, null);
         }
 
@@ -208,7 +216,7 @@ namespace UnityEngine
                 if (!list.Contains(e) || Time.timeD < e.due - 1e-9) continue;
                 if (e.rate > 0f) e.due += e.rate; else list.Remove(e);
                 if (e.owner.destroyed) { list.Remove(e); continue; }
-                var m = Messages.Find(e.owner.GetType(), e.name).FirstOrDefault(x => x.GetParameters().Length == 0);
+                var m = Messages.FindNoArgs(e.owner.GetType(), e.name);
                 if (m == null)
                 {
                     Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.name + " couldn't be called.");

@@ -91,7 +91,7 @@ namespace UnityEngine
             {
                 double sx = 2 * (w * x - y * z);
                 double ex, ey, ez;
-                if (Math.Abs(sx) > 0.99999)
+                if (Math.Abs(sx) > 0.9999995)
                 {
                     ex = Math.Sign(sx) * Math.PI / 2;
                     ey = Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));

@@ -76,7 +76,7 @@ namespace UnityEngine
             bool sprite = ext == ".png" && type == typeof(Sprite);
             Object o;
             try { o = Cached(file, ext, sprite); }
-            catch (Exception e) when (e is IOException || e is JsonException || e is FormatException || e is InvalidOperationException)
+            catch (Exception e) when (e is IOException || e is JsonException || e is FormatException || e is InvalidOperationException || e is KeyNotFoundException)
             {
                 Debug.LogError("Resources: cannot read " + file + ": " + e.Message);
                 return null;
@@ -208,8 +208,15 @@ namespace UnityEngine
             foreach (var p in obj.EnumerateObject())
             {
                 if (p.Name == "type") continue;
-                if (!SetMember(target, p.Name, p.Value, ctx))
-                    Debug.LogError("Resources " + ctx.file + ": " + target.GetType().Name + " has no settable member '" + p.Name + "'");
+                try
+                {
+                    if (!SetMember(target, p.Name, p.Value, ctx))
+                        Debug.LogError("Resources " + ctx.file + ": " + target.GetType().Name + " has no settable member '" + p.Name + "'");
+                }
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidOperationException || e is KeyNotFoundException || e is TargetInvocationException)
+                {
+                    Debug.LogError("Resources " + ctx.file + ": " + target.GetType().Name + "." + p.Name + ": " + (e.InnerException ?? e).Message);
+                }
             }
         }
 
