@@ -207,10 +207,10 @@ namespace UnityEngine
         {
             foreach (var p in obj.EnumerateObject())
             {
-                if (p.Name == "type") continue;
+                if (p.Name == "type") continue; // the class; a member called "type" is written ".type"
                 try
                 {
-                    if (!SetMember(target, p.Name, p.Value, ctx))
+                    if (!SetMember(target, p.Name.TrimStart('.'), p.Value, ctx))
                         Debug.LogError("Resources " + ctx.file + ": " + target.GetType().Name + " has no settable member '" + p.Name + "'");
                 }
                 catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidOperationException || e is KeyNotFoundException || e is TargetInvocationException)
