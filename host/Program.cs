@@ -66,6 +66,8 @@ namespace Host
 			Engine.SceneBuilder = Scenes.Build;
 			// DataController.Start loads and restores the data the other Starts read.
 			Engine.SetExecutionOrder(typeof(DataController), -100);
+			// FUUtilityManager.Start reads the OS version that ETCGameController.Start asks for.
+			Engine.SetExecutionOrder(typeof(FUUtilityManager), -50);
 			if (!hooked)
 			{
 				Engine.Logged += line => { if (output != null) output.AppendLine(line); };

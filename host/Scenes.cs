@@ -45,7 +45,12 @@ namespace Host
 		static GameObject MakeCamera(GameObject parent, string name, int layer)
 		{
 			var go = Make(name, parent, layer);
-			go.AddComponent<Camera>().cullingMask = 1 << layer;
+			var cam = go.AddComponent<Camera>();
+			cam.cullingMask = 1 << layer;
+			// NGUI's UI cameras are orthographic; the UI Root here is unscaled, so one world unit is one pixel.
+			// The Default layer's camera is the perspective world camera.
+			cam.orthographic = layer != Default;
+			cam.orthographicSize = 1136 / 2;
 			go.AddComponent<UICamera>();
 			return go;
 		}

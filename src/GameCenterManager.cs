@@ -59,6 +59,11 @@ public class GameCenterManager : DataManager<GameCenterManager> {
 		// Any positive number hides the entry.
 		item.isHidden = GetInt(data, "IS_HIDDEN") > 0;
 		item.requirement = RequirementManager.instance.GetRequirement(data);
+		// Completing the requirement unlocks the item, from the first start on.
+		if (item.requirement != null)
+			item.requirement.OnComplete += delegate(Requirement theRequirement) {
+				item.Unlock ();
+			};
 		return item;
 	}
 
@@ -97,11 +102,6 @@ public class GameCenterManager : DataManager<GameCenterManager> {
 			// unlocked, so no second event fires.
 			if (item.requirement.isComplete)
 				item.Unlock();
-
-			// Future completions also unlock the item.
-			item.requirement.OnComplete += delegate(Requirement theRequirement) {
-				item.Unlock ();
-			};
 		}
 	}
 

@@ -15,6 +15,7 @@ namespace UnityEngine.StandIn
         public static float FrameStep = 1f / 60f;
         public static int ScreenWidth = 640, ScreenHeight = 1136;
         public static SystemLanguage SystemLanguage = SystemLanguage.English;
+        public static string OperatingSystem = "Android OS 10";  // SystemInfo.operatingSystem: the stand-in device's OS and version
         public static string[] SceneNames = new string[0];
         public static Action<string> SceneBuilder;
         public static bool EchoLog = true;

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's runtime statics (engine not available here): Time, Input/Touch, Screen, Application, SystemInfo, Debug, LayerMask.
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -64,7 +63,7 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel => Environment.MachineName;
-        public static string operatingSystem => RuntimeInformation.OSDescription;
+        public static string operatingSystem => Engine.OperatingSystem;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         public static string deviceUniqueIdentifier => Environment.MachineName + "-" + Environment.UserName;
     }

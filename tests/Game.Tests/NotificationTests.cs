@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class NotificationTests
+	{
+		[Fact]
+		public void PauseSchedulesTheInactiveAndGiftNotificationsAndResumeClearsThem()
+		{
+			using (var game = new GameSession())
+			{
+				SavingTests.ClaimGift(game, "ButtonYes");
+				game.Run("pause");
+				var scheduled = NativeToolkit.ScheduledNotifications.OrderBy(n => n.id).ToList();
+				Assert.Equal(new[] { 1, 2, 3 }, scheduled.Select(n => n.id));
+				var inactive = new[] { "We miss you!", "Come back!" };
+				Assert.Contains(scheduled[0].title, inactive);
+				Assert.Contains(scheduled[1].title, inactive);
+				Assert.Equal("Your gift is ready!", scheduled[2].title);
+				Assert.Equal("Open it now to collect your coins.", scheduled[2].message);
+
+				game.Run("resume");
+				Assert.Empty(NativeToolkit.ScheduledNotifications);
+				Assert.Equal(3, NativeToolkit.ClearedNotifications.Count);
+			}
+		}
+
+		[Fact]
+		public void NothingIsScheduledWithNotificationsOffAndNoGiftOneWhileAGiftWaits()
+		{
+			using (var game = new GameSession())
+			{
+				game.Run("pause", "resume");
+				Assert.Empty(NativeToolkit.ClearedNotifications);
+
+				// The first gift waits unopened: only the two inactive notifications.
+				game.Run("click ButtonSettings", "wait 1", "click ButtonNotification");
+				Assert.Contains("LabelNotification: Notifications: ON", game.Run("screen"));
+				game.Run("pause");
+				Assert.Equal(new[] { 1, 2 }, NativeToolkit.ScheduledNotifications.Select(n => n.id).OrderBy(i => i));
+			}
+		}
+
+		// Each delay is at least the wanted one (4 days, 14 days, the gift timer in minutes rounded up) and
+		// lands between 09:00 and 23:00, moved no further than to the next 09:00.
+		[Fact]
+		public void DelaysLandInTheDayWindow()
+		{
+			using (var game = new GameSession())
+			{
+				SavingTests.ClaimGift(game, "ButtonYes");
+				int giftMinutes = (int)Math.Ceiling(Singleton<ETCGiftManager>.instance.GetNextGiftSeconds() / 60f);
+				var now = DateTime.Now;
+				game.Run("pause");
+				var wanted = new[] { 60 * 24 * 4, 60 * 24 * 14, giftMinutes };
+				foreach (var n in NativeToolkit.ScheduledNotifications)
+				{
+					int want = wanted[n.id - 1];
+					Assert.InRange(n.delayInMinutes, want, want + 10 * 60 + 1);
+					var at = now.AddMinutes(n.delayInMinutes).TimeOfDay;
+					Assert.InRange(at, new TimeSpan(9, 0, 0) - TimeSpan.FromMinutes(1), new TimeSpan(23, 1, 0));
+				}
+			}
+		}
+
+		[Fact]
+		public void NotificationTimesMoveIntoNineToEleven()
+		{
+			using (new GameSession())
+			{
+				Func<string, DateTime> move = t => FUSingleton<FUUtilityManager>.instance.ConvertToNotificationDate(DateTime.Parse(t));
+				Assert.Equal(DateTime.Parse("2026-03-10 09:00"), move("2026-03-10 07:30"));
+				Assert.Equal(DateTime.Parse("2026-03-11 09:00"), move("2026-03-10 23:15"));
+				Assert.Equal(DateTime.Parse("2026-03-10 23:00"), move("2026-03-10 23:00"));
+				Assert.Equal(DateTime.Parse("2026-03-10 14:20"), move("2026-03-10 14:20"));
+			}
+		}
+	}
+}

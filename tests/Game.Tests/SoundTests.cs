@@ -1,0 +1,81 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SoundTests
+	{
+		static AudioSource Music(string name)
+		{
+			return Singleton<PYAudioController>.instance.players[name].Single().source;
+		}
+
+		static string[] Playing()
+		{
+			return Singleton<PYAudioController>.instance.players.Where(p => p.Key.StartsWith("music_") || p.Key == "sfx_game_over")
+				.Where(p => p.Value.Any(a => a.source.isPlaying && a.source.volume > 0f)).Select(p => p.Key).ToArray();
+		}
+
+		static void WaitFor(GameSession game, ETCGameController.GameState state)
+		{
+			for (int i = 0; i < 40 && Singleton<ETCGameController>.instance.state != state; i++)
+				game.Run("wait 0.5");
+			Assert.Equal(state, Singleton<ETCGameController>.instance.state);
+			game.Run("wait 0.5");
+		}
+
+		[Fact]
+		public void VolumeButtonMutesMusicAndEffectsTogether()
+		{
+			using (var game = new GameSession())
+			{
+				var values = Singleton<GameValueManager>.instance;
+				var audio = Singleton<GameAudioController>.instance;
+				var volume = Singleton<ETCUIController>.instance.Get<UIMain>().GetComponentsInChildren<UIButton>(true).Single(b => b.name == "ButtonVolume");
+				game.Run("click ButtonToggle", "wait 1");
+				Assert.Equal(1f, Music("music_menu").volume);
+				Assert.Equal("btn_volume_on", volume.normalSprite);
+
+				game.Run("click ButtonVolume", "wait 1");
+				Assert.Equal(0f, values.GetValue(GameValueManager.GameValueType.MUSIC_VOLUME));
+				Assert.Equal(0f, values.GetValue(GameValueManager.GameValueType.SOUND_VOLUME));
+				Assert.Equal(0f, audio.musicVolume);
+				Assert.Equal(0f, audio.soundEffectVolume);
+				Assert.Equal(0f, Music("music_menu").volume);
+				Assert.Equal("btn_volume_off", volume.normalSprite);
+
+				game.Restart();
+				Assert.Equal(0f, Singleton<GameAudioController>.instance.musicVolume);
+				game.Run("click ButtonToggle", "click ButtonVolume", "wait 1");
+				Assert.Equal(1f, Singleton<GameAudioController>.instance.soundEffectVolume);
+				Assert.Equal(1f, Music("music_menu").volume);
+			}
+		}
+
+		[Fact]
+		public void EachStatePlaysItsOwnMusic()
+		{
+			using (var game = new GameSession())
+			{
+				game.Run("wait 1");
+				Assert.Equal(new[] { "music_menu" }, Playing());
+				Singleton<GameValueManager>.instance.SetBool(GameValueManager.GameValueType.IS_TUTORIAL_COMPLETE, true);
+				game.Run("click ButtonStart", "wait 1");
+				string track = Assert.Single(Playing());
+				Assert.StartsWith("music_gameplay_", track);
+				var run = Music(track);
+				// The continue screen starts no music and fades the run's out (slowly: it slows time).
+				WaitFor(game, ETCGameController.GameState.GameContinue);
+				float volume = run.volume;
+				game.Run("wait 1");
+				Assert.True(run.volume < volume);
+				Assert.Equal(new[] { track }, Playing());
+				WaitFor(game, ETCGameController.GameState.GameOver);
+				Assert.Equal(new[] { "sfx_game_over" }, Playing());
+				game.Run("click ButtonHome", "wait 1");
+				Assert.Equal(new[] { "music_menu" }, Playing());
+			}
+		}
+	}
+}
