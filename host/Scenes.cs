@@ -130,6 +130,8 @@ namespace Host
 			Single<IAPManager>(data);
 			Single<NotificationManager>(data);
 			Single<GameCenterManager>(data);
+			// FontLoader's Load runs on DataController's Load message (no font is supplied here, so it finds none).
+			Single<FontLoader>(data);
 
 			// The other singletons, each on its own object.
 			Single<CSVController>();
@@ -200,6 +202,11 @@ namespace Host
 			Button(cheats, "ButtonToggleLanguage", "Language");
 			cheats.AddComponent<UITest>().toggle = toggle;
 			toggle.gameObject.AddComponent<StartHidden>().panel = cheats;
+
+			// The frame-rate readout: FPSText on a uGUI text of its own canvas.
+			var canvas = Make("Canvas", null, UI);
+			canvas.AddComponent<Canvas>();
+			MakeText(canvas, "TextFPS").gameObject.AddComponent<FPSText>();
 		}
 
 		static Text MakeText(GameObject parent, string name)

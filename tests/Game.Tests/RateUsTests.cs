@@ -48,7 +48,6 @@ namespace Game.Tests
 
 				// Rated: the rate button goes straight to the store, also after a restart.
 				game.Restart();
-				Engine.UrlOpened += urls.Add;
 				screen = game.Run("click ButtonRateUs", "wait 1", "screen");
 				Assert.DoesNotContain("[UIRateUs]", screen);
 				Assert.Equal(new[] { StoreUrl, StoreUrl }, urls);

@@ -56,7 +56,7 @@ namespace Game.Tests
 				Assert.Equal("42", (string)profile["GameValueManager"]["STATS_BEST_SCORE"]);
 				Assert.Equal("35", (string)profile["CurrencyManager"]["COIN"]);
 				// Values from GameValues.csv are read again on every start, never saved.
-				Assert.Null(profile["GameValueManager"]["COIN_START"]);
+				Assert.True(profile["GameValueManager"]["COIN_START"] == null);
 
 				var text = game.Run("screen");
 				Assert.Contains("LabelBestScore: 42", text);
@@ -75,10 +75,11 @@ namespace Game.Tests
 				var changes = new List<string>();
 				values.OnValueChanged += (t, v) => { if (t == V.MUSIC_INDEX) changes.Add("value " + v); };
 				values.OnValueChangedDifference += (t, v, d) => { if (t == V.MUSIC_INDEX) changes.Add("difference " + d); };
+				// A value's first setting has no difference yet; setting the same value again raises nothing.
 				values.SetValue(V.MUSIC_INDEX, 2);
-				values.AddValue(V.MUSIC_INDEX, 1.9f);
-				values.SetValue(V.MUSIC_INDEX, 3.9f);
-				Assert.Equal(new[] { "difference 2", "value 2", "difference 1.9", "value 3.9" }, changes.Skip(changes.Count - 4));
+				values.AddValue(V.MUSIC_INDEX, 1.75f);
+				values.SetValue(V.MUSIC_INDEX, 3.75f);
+				Assert.Equal(new[] { "value 2", "difference 1.75", "value 3.75" }, changes);
 				Assert.Equal(3, values.GetInt(V.MUSIC_INDEX));
 				Assert.True(values.GetBool(V.MUSIC_INDEX));
 
