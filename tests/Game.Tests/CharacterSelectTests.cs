@@ -26,12 +26,20 @@ namespace Game.Tests
 				var screen = game.Run("click ButtonCharacterSelect", "wait 1", "screen");
 				Assert.Contains("state: CharacterSelect", screen);
 				Assert.Contains("LabelName: Glob", screen);
-				Assert.Equal(12, Singleton<ETCUIController>.instance.Get<UICharacterSelect>().GetComponentInChildren<PYScrollView>().items.Count);
+				var ui = Singleton<ETCUIController>.instance.Get<UICharacterSelect>();
+				Assert.Equal(12, ui.GetComponentInChildren<PYScrollView>().items.Count);
+				// The character in use shows the play icon; the name is green when unlocked, blue when locked.
+				var name = ui.GetComponentsInChildren<UILabel>(true).First(l => l.name == "LabelName");
+				var play = ui.GetComponentsInChildren<UISprite>(true).First(l => l.name == "SpritePlay").gameObject;
+				Assert.True(play.activeSelf);
+				Assert.Equal(1f, name.color.g, 2);
 
 				// Jelly is a locked lottery character: its icon replaces the label, selecting does nothing.
 				screen = game.Run("drag ScrollViewCharacter -160 0", "wait 1", "screen");
 				Assert.Contains("LabelName: Jelly", screen);
 				Assert.DoesNotContain("LabelSelect", screen);
+				Assert.False(play.activeSelf);
+				Assert.Equal(164f / 255f, name.color.g, 2);
 				game.Run("click ButtonSelect", "wait 1");
 				Assert.False(Character("JELLY").isUnlocked);
 				Assert.Equal(1, CharacterIndex);

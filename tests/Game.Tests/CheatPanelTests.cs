@@ -131,10 +131,11 @@ namespace Game.Tests
 				Autopilot.Die(game);
 				var burst = controller.root.GetComponentsInChildren<AutoDestructParticle>().Single();
 				Assert.StartsWith("death_", burst.name);
-				game.Run("wait 2");
+				// The continue screen slows time; by game over the burst is spent and has turned itself off.
+				game.Run("wait 7");
 				Assert.False(burst.gameObject.activeSelf);
 
-				game.Run("wait 7", "click ButtonCheats", "click ButtonParticles", "click ButtonCheats", "click UIGameOver/ButtonPlayAgain", "wait 0.5");
+				game.Run("click ButtonCheats", "click ButtonParticles", "click ButtonCheats", "click UIGameOver/ButtonPlayAgain", "wait 0.5");
 				Autopilot.Die(game);
 				Assert.Empty(controller.root.GetComponentsInChildren<AutoDestructParticle>());
 			}

@@ -115,7 +115,6 @@ namespace Game.Tests
 					var rank = labels.Single(l => l.name == "LabelGlobalRankScore");
 					var best = labels.Single(l => l.name == "LabelFriendBestScore");
 					game.Run("wait 1");
-					Console.WriteLine("DBG " + rank.gameObject.activeInHierarchy + rank.text + rank.finalAlpha + " " + best.gameObject.activeInHierarchy + best.text + best.finalAlpha);
 					Assert.Equal("#1", rank.text);
 					Assert.Equal("25", best.text);
 					Assert.Equal(new[] { 1f, 0f }, new[] { rank.finalAlpha, best.finalAlpha });

@@ -26,7 +26,8 @@ namespace Game.Tests
 				Assert.Contains("LabelPlay: 开始", game.Run("click ButtonBack", "wait 1", "screen"));
 				Assert.Contains("LabelTitle: 最高分", game.Run("click ButtonStats", "wait 1", "screen"));
 
-				// A label set from a plain text (not a key) keeps it; back to English relabels all.
+				// Numbers are not keys: they stay as they are; back to English relabels every screen.
+				Assert.Contains("LabelTitle: 游戏局数\n  LabelValue: 0", game.Run("screen"));
 				screen = game.Run("click ButtonBack", "click ButtonSettings", "wait 1", "drag ScrollViewLanguage 200 0", "wait 1", "screen");
 				Assert.Equal("en", Localization.language);
 				Assert.Contains("LabelOptions: OPTIONS", screen);

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -31,10 +33,11 @@ namespace Game.Tests
 			Assert.DoesNotContain("nothing shown", game.Run("click UIGiftNotification/" + answer, "wait 1"));
 		}
 
+		// For answers from another thread (the time server): little game time passes while real time does.
 		internal static void WaitUntil(GameSession game, Func<bool> condition)
 		{
-			for (int i = 0; i < 40 && !condition(); i++)
-				game.Run("wait 0.25");
+			for (var watch = Stopwatch.StartNew(); !condition() && watch.Elapsed.TotalSeconds < 10; Thread.Sleep(20))
+				game.Run("wait 0.05");
 			Assert.True(condition());
 		}
 
@@ -153,6 +156,16 @@ namespace Game.Tests
 						var gifts = Singleton<ETCGiftManager>.instance;
 						Assert.Null(gifts.gift);
 						Assert.InRange(gifts.GetNextGiftSeconds(), timer - 95, timer - 85);
+
+						// 3 s in the background: resuming claims them too, beyond the game time that passes.
+						int before = gifts.GetNextGiftSeconds();
+						float start = Time.unscaledTime;
+						back.Run("pause");
+						Thread.Sleep(3000);
+						back.Run("resume");
+						WaitUntil(back, () => Singleton<TimeController>.instance.isOnline);
+						back.Run("wait 0.1");
+						Assert.InRange(before - gifts.GetNextGiftSeconds() - (Time.unscaledTime - start), 1f, 6f);
 
 						// 5 s away, 25 h after: a new day resets the timer and the gift is ready at once.
 						using (var nextDay = Away(back, 5, 25))

@@ -44,6 +44,7 @@ namespace Game.Tests
 				Assert.Equal(0f, audio.soundEffectVolume);
 				Assert.Equal(0f, Music("music_menu").volume);
 				Assert.Equal("btn_volume_off", volume.normalSprite);
+				Assert.Equal(0f, volume.GetComponent<UIPlaySound>().volume);
 
 				game.Restart();
 				Assert.Equal(0f, Singleton<GameAudioController>.instance.musicVolume);

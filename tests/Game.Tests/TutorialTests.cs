@@ -6,8 +6,10 @@ namespace Game.Tests
 {
 	public class TutorialTests
 	{
-		[Fact]
-		public void TheFirstRunIsTheTutorialItRestartsOnDeathAndHandsOnToANormalRun()
+		[Theory]
+		[InlineData(1)]
+		[InlineData(2)]
+		public void TheFirstRunIsTheTutorialItRestartsOnDeathAndHandsOnToANormalRun(int n)
 		{
 			using (var game = new GameSession())
 			{
@@ -38,9 +40,11 @@ namespace Game.Tests
 				Assert.Contains("LabelHand: LET GO", text);
 				Assert.True(Time.timeScale < 0.05f);
 
-				text = game.Run("release", "wait 3", "screen");
+				text = game.Run("release");
+				for (int i = 0; i < 30 && !text.Contains("Complete Tutorial"); i++)
+					text += game.Run("wait 0.1");
 				Assert.Contains("Complete Tutorial", text);
-				Assert.DoesNotContain("[UITutorial]", text);
+				Assert.DoesNotContain("[UITutorial]", game.Run("screen"));
 				Assert.True(values.GetBool(V.IS_TUTORIAL_COMPLETE));
 				Assert.Equal(ETCGameController.GameState.GamePlay, Autopilot.State);
 				Assert.Equal(120f, Singleton<ETCGameController>.instance.planet.spawner.speed);

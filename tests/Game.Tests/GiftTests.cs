@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class GiftTests
+	{
+		static ETCGiftManager Gifts
+		{
+			get { return Singleton<ETCGiftManager>.instance; }
+		}
+
+		static double Coins
+		{
+			get { return Singleton<CurrencyManager>.instance.GetCurrency(CurrencyManager.CurrencyType.COIN); }
+		}
+
+		// Time away from the game, as TimeController hands it on once the server time is known.
+		static void Offline(float seconds)
+		{
+			Singleton<TimeController>.instance.OnClaimOfflineTime(seconds);
+		}
+
+		[Fact]
+		public void TheGiftOpensGrantsItsCoinsPromptsOnceAndComesBackAfterTheTimer()
+		{
+			using (var game = new GameSession())
+			{
+				var screen = game.Run("click ButtonGift", "wait 1", "screen");
+				Assert.Contains("[UIGiftOpen]", screen);
+				Assert.Contains("LabelTapToOpen: Tap to open!", screen);
+
+				screen = game.Run("click UIGiftOpen/ButtonGift", "wait 4", "screen");
+				Assert.Equal(20 + 50, Coins);
+				Assert.Equal(1, Singleton<GameValueManager>.instance.GetInt(GameValueManager.GameValueType.GIFT_CLAIMS));
+				// The notification prompt follows the first gift, with the time to the next one.
+				Assert.Contains("[UIGiftNotification]", screen);
+				Assert.Contains("LabelTimer: 01m 5", screen);
+				game.Run("click ButtonYes");
+				Assert.True(Singleton<GameValueManager>.instance.GetBool(GameValueManager.GameValueType.IS_NOTIFICATION_ENABLED));
+				Assert.True(NativeToolkit.iOSNotificationsRegistered);
+
+				// The main menu's button is off and its tip counts down GiftTimer's second entry (2 minutes).
+				screen = game.Run("wait 1", "screen");
+				Assert.Contains("ButtonGift [disabled]", screen);
+				Assert.Contains("LabelTimer: 01m 5", screen);
+
+				Offline(115f);
+				screen = game.Run("wait 6", "screen");
+				Assert.Contains("ButtonGift [enabled]", screen);
+				Assert.DoesNotContain("LabelTimer", screen);
+				var gift = Gifts.gift;
+				Assert.NotNull(gift);
+
+				screen = game.Run("click ButtonGift", "wait 1", "click UIGiftOpen/ButtonGift", "wait 4", "screen");
+				Assert.Equal(70 + gift.bonus.value, Coins);
+				Assert.DoesNotContain("UIGiftNotification", screen);
+				Assert.Contains("ButtonGift [disabled]", screen);
+				Assert.Contains("LabelTimer: 04m 5", screen);
+			}
+		}
+
+		[Fact]
+		public void BelowVersion8TheNotificationPromptIsNeverShown()
+		{
+			var os = Engine.OperatingSystem;
+			Engine.OperatingSystem = "Android OS 7.1";
+			try
+			{
+				using (var game = new GameSession())
+				{
+					Assert.Equal(7.1f, FUSingleton<FUUtilityManager>.instance.GetiOSVersion(), 3);
+					Assert.True(Singleton<GameValueManager>.instance.GetBool(GameValueManager.GameValueType.IS_NOTIFICATION_PROMPTED));
+					var screen = game.Run("click ButtonGift", "wait 1", "click UIGiftOpen/ButtonGift", "wait 4", "screen");
+					Assert.Equal(70, Coins);
+					Assert.DoesNotContain("UIGiftNotification", screen);
+				}
+			}
+			finally
+			{
+				Engine.OperatingSystem = os;
+			}
+		}
+
+		[Fact]
+		public void GiftsAreDrawnByRarity()
+		{
+			using (var game = new GameSession())
+			{
+				// Gift.csv: FIRSTGIFT 0, GIFT_SMALL 60, GIFT_MEDIUM 30, GIFT_LARGE 10.
+				var list = new[] { "FIRSTGIFT", "GIFT_SMALL", "GIFT_MEDIUM", "GIFT_LARGE" }.Select(n => (ETCGiftData)Gifts.GetItem(n)).ToList();
+				var counts = new Dictionary<string, int>();
+				const int draws = 4000;
+				for (int i = 0; i < draws; i++)
+				{
+					var name = DataConstants.GetRandomRarityItem(list).name;
+					counts[name] = (counts.TryGetValue(name, out int n) ? n : 0) + 1;
+				}
+				float sum = list.Sum(g => g.GetRarity());
+				Assert.False(counts.ContainsKey("FIRSTGIFT"));
+				foreach (var g in list.Skip(1))
+					Assert.InRange(counts[g.name] / (float)draws, g.GetRarity() / sum - 0.04f, g.GetRarity() / sum + 0.04f);
+			}
+		}
+
+		[Fact]
+		public void TheTimerStepsThroughGiftTimerSurvivesARestartAndResetsOnANewDay()
+		{
+			using (var game = new GameSession())
+			{
+				// GiftTimer.csv: 0, 2, 5, 15, 60 minutes. The first gift waits at 0.
+				Assert.Equal("FIRSTGIFT", Gifts.gift.name);
+				Assert.Equal(0, Gifts.GetNextGiftSeconds());
+				Gifts.ClaimGift();
+				Assert.Null(Gifts.gift);
+				Assert.Equal(120, Gifts.GetNextGiftSeconds());
+				Offline(30f);
+				Assert.Equal(90, Gifts.GetNextGiftSeconds());
+
+				game.Restart();
+				Assert.Null(Gifts.gift);
+				Assert.InRange(Gifts.GetNextGiftSeconds(), 89, 90);
+
+				// Run out: one gift is made and kept, however long it waits.
+				int ready = 0;
+				Gifts.OnGiftReady += g => ready++;
+				Offline(200f);
+				game.Run("wait 1");
+				var gift = Gifts.gift;
+				Assert.NotNull(gift);
+				Assert.Equal(1, ready);
+				Offline(5000f);
+				game.Run("wait 1");
+				Assert.Same(gift, Gifts.gift);
+				Assert.Equal(1, ready);
+
+				// An unclaimed gift survives a restart.
+				var name = gift.name;
+				game.Restart();
+				Assert.Equal(name, Gifts.gift.name);
+				Assert.Equal(0, Gifts.GetNextGiftSeconds());
+
+				// Each claim starts the next entry; the last one repeats.
+				foreach (var seconds in new[] { 300, 900, 3600, 3600 })
+				{
+					Gifts.ClaimGift();
+					Assert.Equal(seconds, Gifts.GetNextGiftSeconds());
+					Offline(seconds);
+					game.Run("wait 0.1");
+					Assert.NotNull(Gifts.gift);
+				}
+
+				// A new day starts the timer over: claimed, the next gift is ready at once.
+				Gifts.ClaimGift();
+				Assert.Equal(3600, Gifts.GetNextGiftSeconds());
+				Singleton<TimeController>.instance.OnNewDay();
+				Assert.Equal(0, Gifts.GetNextGiftSeconds());
+				game.Run("wait 0.1");
+				Assert.NotNull(Gifts.gift);
+				Gifts.ClaimGift();
+				Assert.Equal(120, Gifts.GetNextGiftSeconds());
+			}
+		}
+	}
+}
