@@ -6,10 +6,8 @@ namespace Game.Tests
 {
 	public class TutorialTests
 	{
-		[Theory]
-		[InlineData(1)]
-		[InlineData(2)]
-		public void TheFirstRunIsTheTutorialItRestartsOnDeathAndHandsOnToANormalRun(int n)
+		[Fact]
+		public void TheFirstRunIsTheTutorialItRestartsOnDeathAndHandsOnToANormalRun()
 		{
 			using (var game = new GameSession())
 			{
