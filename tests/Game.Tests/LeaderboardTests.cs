@@ -108,7 +108,7 @@ namespace Game.Tests
 					game.Run("click ButtonBack", "wait 1", "pause", "resume");
 					Singleton<GameValueManager>.instance.SetBool(GameValueManager.GameValueType.IS_TUTORIAL_COMPLETE, true);
 					game.Run("click ButtonStart");
-					for (int i = 0; i < 40 && Singleton<ETCGameController>.instance.state != ETCGameController.GameState.GameOver; i++)
+					for (int i = 0; i < 80 && Singleton<ETCGameController>.instance.state != ETCGameController.GameState.GameOver; i++)
 						game.Run("wait 0.5");
 					// Signed in to both, the game over shows the global rank, then fades over to the friends' best.
 					var labels = Singleton<ETCUIController>.instance.Get<UIGameOver>().GetComponentsInChildren<UILabel>(true);

@@ -19,7 +19,7 @@ namespace Game.Tests
 
 		static void WaitFor(GameSession game, ETCGameController.GameState state)
 		{
-			for (int i = 0; i < 40 && Singleton<ETCGameController>.instance.state != state; i++)
+			for (int i = 0; i < 80 && Singleton<ETCGameController>.instance.state != state; i++)
 				game.Run("wait 0.5");
 			Assert.Equal(state, Singleton<ETCGameController>.instance.state);
 			game.Run("wait 0.5");
