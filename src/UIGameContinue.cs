@@ -38,6 +38,7 @@ public class UIGameContinue : ETCUIObject
 				// OFFER_LIMIT_GAMECONTINUE.
 				continueCount++;
 			} else {
+				continueCount = 0;
 				Singleton<ETCGameController>.instance.GameOver();
 			}
 		});

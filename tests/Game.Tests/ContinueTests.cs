@@ -48,11 +48,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnAdNotWatchedToTheEndEndsTheRun()
+		public void AnAdNotWatchedToTheEndEndsTheRunAndTheNextRunHasEveryContinue()
 		{
 			using (var game = Autopilot.Veteran())
 			{
 				game.Run("click ButtonStart", "wait 0.5");
+				Autopilot.Die(game);
+				game.Run("wait 0.2", "click ButtonContinue", "wait 9");
 				Autopilot.Die(game);
 				game.Run("wait 0.2", "click ButtonContinue");
 				Assert.Equal(ETCGameController.GameState.GameContinue, Autopilot.State);
@@ -61,6 +63,13 @@ namespace Game.Tests
 				var text = game.Run("wait 6", "screen");
 				Assert.Contains("state: GameOver", text);
 				Assert.DoesNotContain("[UICountdown]", text);
+
+				// The next run starts with the full OFFER_LIMIT_GAMECONTINUE allowance again.
+				game.Run("click ButtonPlayAgain", "wait 0.5");
+				Autopilot.Die(game);
+				game.Run("wait 0.2", "click ButtonContinue", "wait 9");
+				Autopilot.Die(game);
+				Assert.Contains("ButtonContinue [enabled]", game.Run("wait 0.2", "screen"));
 			}
 		}
 	}
