@@ -180,7 +180,7 @@ namespace Host
 				else if (go.GetComponent<SceneButton>() != null)
 					sb.AppendLine("  " + go.name + " [enabled]");
 				var label = go.GetComponent<UILabel>();
-				if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
+				if (label != null && label.enabled && label.finalAlpha > 0.01f && !string.IsNullOrEmpty(label.text))
 					sb.AppendLine("  " + go.name + ": " + label.text);
 				var text = go.GetComponent<Text>();
 				if (text != null && !string.IsNullOrEmpty(text.text))
