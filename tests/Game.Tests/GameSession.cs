@@ -27,6 +27,10 @@ namespace Game.Tests
 
 		void Boot()
 		{
+			// Without a server of the test's own, the code's server addresses point at a closed port of this
+			// machine, so that a network that happens to be reachable changes nothing.
+			if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null)
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
 			Engine.Shutdown();
 			ResetStatics();
 			Engine.EchoLog = false;
