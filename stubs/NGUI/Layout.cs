@@ -14,7 +14,8 @@ public class UIGrid : MonoBehaviour
 
 	protected void Start () { Reposition(); }
 
-	// Active children in hierarchy order, cell by cell: x = cellWidth * column, y = -cellHeight * row (NGUI's layout).
+	// Active children in hierarchy order, cell by cell: x = cellWidth * column, y = cellHeight * row, so a negative height
+	// stacks downward and 0 collapses the cells (as the game's grids expect).
 	// Horizontal with maxPerLine 0 is one row; a grid with cellWidth 0 is taken as one column.
 	public void Reposition ()
 	{
@@ -28,7 +29,7 @@ public class UIGrid : MonoBehaviour
 		int x = 0, y = 0;
 		foreach (Transform c in list) {
 			float z = c.localPosition.z;
-			c.localPosition = vertical ? new Vector3(cellWidth * y, -cellHeight * x, z) : new Vector3(cellWidth * x, -cellHeight * y, z);
+			c.localPosition = vertical ? new Vector3(cellWidth * y, cellHeight * x, z) : new Vector3(cellWidth * x, cellHeight * y, z);
 			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
 		}
 	}
