@@ -19,8 +19,8 @@ namespace Game.Tests
 
 		static void WaitFor(GameSession game, ETCGameController.GameState state)
 		{
-			for (int i = 0; i < 80 && Singleton<ETCGameController>.instance.state != state; i++)
-				game.Run("wait 0.5");
+			for (int i = 0; i < 400 && Singleton<ETCGameController>.instance.state != state; i++)
+				game.Run("wait 0.1");
 			Assert.Equal(state, Singleton<ETCGameController>.instance.state);
 			game.Run("wait 0.5");
 		}
@@ -72,7 +72,9 @@ namespace Game.Tests
 				game.Run("wait 1");
 				Assert.True(run.volume < volume);
 				Assert.Equal(new[] { track }, Playing());
+				// The run's track fades out over about 0.6 s; the game-over sound lasts 1.5 s.
 				WaitFor(game, ETCGameController.GameState.GameOver);
+				game.Run("wait 0.5");
 				Assert.Equal(new[] { "sfx_game_over" }, Playing());
 				game.Run("click ButtonHome", "wait 1");
 				Assert.Equal(new[] { "music_menu" }, Playing());
