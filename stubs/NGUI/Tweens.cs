@@ -83,6 +83,14 @@ public abstract class UITweener : MonoBehaviour
 		if (duration <= 0f) { Sample(1f, true); enabled = false; }
 	}
 
+	// The object's own T, else its SpriteRenderer, else the first T below it (NGUI's order).
+	protected T Target<T> (out SpriteRenderer sr) where T : Component
+	{
+		T own = GetComponent<T>();
+		sr = own == null ? GetComponent<SpriteRenderer>() : null;
+		return own != null || sr != null ? own : GetComponentInChildren<T>();
+	}
+
 	protected static Color LerpColor (Color a, Color b, float f)
 	{
 		return new Color(a.r + (b.r - a.r) * f, a.g + (b.g - a.g) * f, a.b + (b.b - a.b) * f, a.a + (b.a - a.a) * f);
@@ -93,20 +101,17 @@ public class TweenAlpha : UITweener
 {
 	public float from = 1f, to = 1f;
 
-	// The object's own UIRect, else its SpriteRenderer, else the first UIRect below it (NGUI's order).
 	public float value {
 		get {
-			UIRect r = GetComponent<UIRect>();
-			SpriteRenderer sr = r == null ? GetComponent<SpriteRenderer>() : null;
+			SpriteRenderer sr;
+			UIRect r = Target<UIRect>(out sr);
 			if (sr != null) return sr.color.a;
-			if (r == null) r = GetComponentInChildren<UIRect>();
 			return r != null ? r.alpha : 1f;
 		}
 		set {
-			UIRect r = GetComponent<UIRect>();
-			SpriteRenderer sr = r == null ? GetComponent<SpriteRenderer>() : null;
+			SpriteRenderer sr;
+			UIRect r = Target<UIRect>(out sr);
 			if (sr != null) { Color c = sr.color; c.a = value; sr.color = c; return; }
-			if (r == null) r = GetComponentInChildren<UIRect>();
 			if (r != null) r.alpha = value;
 		}
 	}
@@ -127,20 +132,17 @@ public class TweenColor : UITweener
 {
 	public Color from = Color.white, to = Color.white;
 
-	// The object's own UIWidget, else its SpriteRenderer, else the first UIWidget below it.
 	public Color value {
 		get {
-			UIWidget w = GetComponent<UIWidget>();
-			SpriteRenderer sr = w == null ? GetComponent<SpriteRenderer>() : null;
+			SpriteRenderer sr;
+			UIWidget w = Target<UIWidget>(out sr);
 			if (sr != null) return sr.color;
-			if (w == null) w = GetComponentInChildren<UIWidget>();
 			return w != null ? w.color : Color.white;
 		}
 		set {
-			UIWidget w = GetComponent<UIWidget>();
-			SpriteRenderer sr = w == null ? GetComponent<SpriteRenderer>() : null;
+			SpriteRenderer sr;
+			UIWidget w = Target<UIWidget>(out sr);
 			if (sr != null) { sr.color = value; return; }
-			if (w == null) w = GetComponentInChildren<UIWidget>();
 			if (w != null) w.color = value;
 		}
 	}
