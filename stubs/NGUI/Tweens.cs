@@ -90,11 +90,6 @@ public abstract class UITweener : MonoBehaviour
 		sr = own == null ? GetComponent<SpriteRenderer>() : null;
 		return own != null || sr != null ? own : GetComponentInChildren<T>();
 	}
-
-	protected static Color LerpColor (Color a, Color b, float f)
-	{
-		return new Color(a.r + (b.r - a.r) * f, a.g + (b.g - a.g) * f, a.b + (b.b - a.b) * f, a.a + (b.a - a.a) * f);
-	}
 }
 
 public class TweenAlpha : UITweener
@@ -147,7 +142,7 @@ public class TweenColor : UITweener
 		}
 	}
 
-	protected override void OnUpdate (float f, bool isFinished) { value = LerpColor(from, to, f); }
+	protected override void OnUpdate (float f, bool isFinished) { value = Color.Lerp(from, to, f); }
 
 	public static TweenColor Begin (GameObject go, float duration, Color color)
 	{
