@@ -55,21 +55,20 @@ public static class PYUtil {
 	}
 
 	public static void ShuffleArray<T>(T[] array) {
-		// Fisher-Yates: each position swaps with a random one at or before it.
-		for (int i = array.Length - 1; i > 0; i--) {
-			int j = UnityEngine.Random.Range(0, i + 1);
-			T tmp = array[i];
-			array[i] = array[j];
-			array[j] = tmp;
-		}
+		Shuffle(array);
 	}
 
 	public static void ShuffleList<T>(List<T> list) {
-		for (int i = list.Count - 1; i > 0; i--) {
+		Shuffle(list);
+	}
+
+	static void Shuffle<T>(IList<T> items) {
+		// Fisher-Yates: each position swaps with a random one at or before it.
+		for (int i = items.Count - 1; i > 0; i--) {
 			int j = UnityEngine.Random.Range(0, i + 1);
-			T tmp = list[i];
-			list[i] = list[j];
-			list[j] = tmp;
+			T tmp = items[i];
+			items[i] = items[j];
+			items[j] = tmp;
 		}
 	}
 	#endregion
