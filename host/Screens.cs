@@ -146,6 +146,14 @@ namespace Host
 					catch (KeyNotFoundException) { sb.Append("?"); }
 				}
 				sb.AppendLine();
+				// While a run is on: the player's shape and the shapes ahead on the planet, nearest first.
+				if (game.state == ETCGameController.GameState.GamePlay && game.player != null && game.planet != null)
+				{
+					var ahead = game.planet.spawner.shapes.Where(s => s.gameObject.activeSelf && !s.didHit)
+						.Select(s => new { shape = s, degrees = Mathf.Repeat(s.angle - game.player.angle, 360f) }).OrderBy(a => a.degrees)
+						.Select(a => a.shape.type.ToString().ToLowerInvariant() + (a.shape.isCoin ? "+coin " : " ") + Mathf.RoundToInt(a.degrees) + "°");
+					sb.Append("player: ").Append(game.player.type.ToString().ToLowerInvariant()).Append(" | ahead: ").AppendLine(string.Join(", ", ahead));
+				}
 			}
 			else
 			{

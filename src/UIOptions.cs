@@ -18,6 +18,7 @@ public class UIOptions : ETCUIObject {
 		base.OnShow();
 		ShowBackPanelCustom(GameLayerController.GameLayerMask.UI, new Color(112f/255f, 132f/255f, 213f/255f, 0.97f), 0.3f);
 		ChangeGamePanelState(UIGamePanel.ButtonState.Back);
+		UpdateButtonNotification();
 	}
 
 	protected override void OnPreload () {

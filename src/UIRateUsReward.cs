@@ -27,8 +27,8 @@ public class UIRateUsReward : ETCPopUp {
 				reveal.gameObject.SetActive(false);
 
 				AnalyticsManager.Instance.LogShareScreenshot(AnalyticsManager.ScreenshotLocation.RateReward);
-				// The localization key is passed unchanged, with no character name substituted.
-				Singleton<ETCGameController>.instance.ShareLastScreenshot("SHARING_CHAR_UNLOCK");
+				// The caption names the unlocked character, as the lottery reveal's share does.
+				Singleton<ETCGameController>.instance.ShareLastScreenshot(Localization.Get("SHARING_CHAR_UNLOCK").Replace("{CHARACTER NAME}", Localization.Get(character.title)));
 			}
 		);
 	}

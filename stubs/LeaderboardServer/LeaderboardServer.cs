@@ -1,7 +1,8 @@
 // Stand-in for the game's leaderboard server and push hub (not available here): a loopback HTTP server that
 // answers LeaderboardClient's form posts (api/login, api/submit, api/friendscore) with the JSON that
 // LBProfileManager reads, keeps each player's best score per category in memory, accepts push registrations
-// (POST push/...), and answers any GET with 200 and a Date header (the game's time checks).
+// (POST push/...), answers GET .../picture (the Facebook stand-in's picture addresses) with a blank PNG,
+// and any other GET with 200 and a Date header (the game's time checks).
 // Run: dotnet run --project stubs/LeaderboardServer -- [port]   (default 5080)
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,7 @@ public class LeaderboardServer
 
 	readonly Dictionary<string, Player> players = new Dictionary<string, Player> (); // by fb_id
 	public readonly List<string> PushRegistrations = new List<string> ();           // bodies of the push posts
+	static readonly byte[] BlankPng = Convert.FromBase64String ("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
 	HttpListener listener;
 	Thread thread;
 
@@ -79,7 +81,7 @@ public class LeaderboardServer
 		string answer;
 
 		if (request.HttpMethod != "POST") {
-			answer = "leaderboard server";
+			answer = path.EndsWith ("/picture") ? "picture" : "leaderboard server";
 		} else if (path.Contains ("/push/")) {
 			lock (players) PushRegistrations.Add (body);
 			status = 201;
@@ -99,10 +101,10 @@ public class LeaderboardServer
 		}
 		Console.WriteLine ("Leaderboard server: " + request.HttpMethod + " " + path + " -> " + status + " " + (answer.Length > 300 ? answer.Substring (0, 300) + "..." : answer));
 
-		byte[] bytes = Encoding.UTF8.GetBytes (answer);
+		byte[] bytes = answer == "picture" ? BlankPng : Encoding.UTF8.GetBytes (answer);
 		response.StatusCode = status;
 		response.Headers ["Date"] = DateTime.UtcNow.ToString ("r", CultureInfo.InvariantCulture);
-		response.ContentType = answer.StartsWith ("{") ? "application/json" : "text/plain";
+		response.ContentType = answer == "picture" ? "image/png" : answer.StartsWith ("{") ? "application/json" : "text/plain";
 		response.ContentLength64 = bytes.Length;
 		response.OutputStream.Write (bytes, 0, bytes.Length);
 		response.Close ();

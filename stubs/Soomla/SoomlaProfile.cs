@@ -1,6 +1,7 @@
 // Stand-in for Soomla Profile's Facebook provider and Soomla core (not available here): the player and the
-// friends come from social.json (embedded beside this file); every answer comes on a later frame; the
-// signed-in state is kept in PlayerPrefs, as the Facebook session outlives a restart.
+// friends come from social.json (embedded beside this file), their picture addresses under GAME_SERVER_URL
+// (the leaderboard server stand-in answers them); every answer comes on a later frame; the signed-in state is
+// kept in PlayerPrefs, as the Facebook session outlives a restart.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -72,7 +73,6 @@ namespace Soomla.Profile
 
 		static void Load ()
 		{
-			if (player != null) return;
 			using (var stream = Assembly.GetExecutingAssembly ().GetManifestResourceStream ("Soomla.social.json"))
 			using (JsonDocument doc = JsonDocument.Parse (stream)) {
 				player = Read (doc.RootElement.GetProperty ("player"));
@@ -88,7 +88,7 @@ namespace Soomla.Profile
 				FirstName = e.GetProperty ("firstName").GetString (),
 				LastName = e.GetProperty ("lastName").GetString (),
 				Username = e.GetProperty ("username").GetString (),
-				AvatarLink = e.GetProperty ("avatar").GetString ()
+				AvatarLink = Environment.GetEnvironmentVariable ("GAME_SERVER_URL") + e.GetProperty ("avatar").GetString ()
 			};
 		}
 	}

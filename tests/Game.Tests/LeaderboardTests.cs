@@ -76,6 +76,9 @@ namespace Game.Tests
 					var highlight = Singleton<ETCUIController>.instance.Get<UILeaderboard>().GetComponentsInChildren<Transform>(true).Single(t => t.name == "TextureHighlight");
 					var row = highlight.parent.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "LabelName");
 					Assert.Equal("Alex Moreno", row.text);
+					// The pictures come from the server into the avatar folder, and each row shows its own.
+					Assert.Equal(5, Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Avatars"), "*.png").Length);
+					Assert.Equal(1, highlight.parent.GetComponentsInChildren<UITexture>(true).Single(t => t.name == "TextureAvatar").mainTexture.width);
 
 					// The invite reaches the four friends: FRIEND_INVITE_REWARD each, paid on OK.
 					var coins = Singleton<CurrencyManager>.instance.GetCurrency(CurrencyManager.CurrencyType.COIN);

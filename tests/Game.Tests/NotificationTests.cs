@@ -24,6 +24,8 @@ namespace Game.Tests
 				game.Run("resume");
 				Assert.Empty(NativeToolkit.ScheduledNotifications);
 				Assert.Equal(3, NativeToolkit.ClearedNotifications.Count);
+				// The prompt's yes turned the setting on; Options shows it.
+				Assert.Contains("LabelNotification: Notifications: ON", game.Run("click ButtonSettings", "wait 1", "screen"));
 			}
 		}
 

@@ -40,6 +40,7 @@ namespace Game.Tests
 
 				var log = game.Run("click ButtonShare", "wait 2");
 				Assert.Contains("Screenshot:Share:RateReward", log);
+				Assert.Contains("I just unlocked Star!", log);
 				Assert.Contains("startActivity", log);
 				screen = game.Run("click ButtonPlay", "wait 1", "screen");
 				Assert.Equal(11, Values.GetInt(GameValueManager.GameValueType.CHARACTER_INDEX));

@@ -1,36 +1,25 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using V = GameValueManager.GameValueType;
 
 namespace Game.Tests
 {
-	// Plays through the host's press / release: the shape the player meets next decides the hold.
+	// Plays as a person would: reads the player's shape and the shapes ahead from `screen`, then presses or releases.
 	static class Autopilot
 	{
-		static ETCShape NextShape()
-		{
-			var game = Singleton<ETCGameController>.instance;
-			ETCShape next = null;
-			float nearest = 360f;
-			foreach (var shape in game.planet.spawner.shapes)
-			{
-				float ahead = (shape.angle - game.player.angle + 360f) % 360f;
-				if (shape.gameObject.activeSelf && !shape.didHit && ahead < nearest)
-				{
-					nearest = ahead;
-					next = shape;
-				}
-			}
-			return next;
-		}
-
 		/// <summary>One tenth of a second of play: matching the next shape, or the other one when mismatch.</summary>
 		public static string Step(GameSession session, bool mismatch = false)
 		{
-			var next = NextShape();
-			var player = Singleton<ETCGameController>.instance.player;
-			if (next != null && (next.type == player.type) == mismatch)
-				return session.Run(player.type == ETCConstants.ShapeType.Square ? "press" : "release");
+			// "player: square | ahead: triangle 70°, square+coin 100°" (nearest first)
+			var line = session.Run("screen").Split('\n').FirstOrDefault(l => l.StartsWith("player: "));
+			if (line != null)
+			{
+				var parts = line.Substring("player: ".Length).Split(" | ahead: ");
+				var next = parts[1].Split(' ', '+')[0];
+				if (next != "" && (next == parts[0]) == mismatch)
+					return session.Run(parts[0] == "square" ? "press" : "release");
+			}
 			return session.Run("wait 0.1");
 		}
 
@@ -78,6 +67,7 @@ namespace Game.Tests
 				Random.InitState(8);
 				game.Run("click ButtonStart", "wait 0.5");
 				Assert.Equal(ETCGameController.GameState.GamePlay, Autopilot.State);
+				Assert.Matches(@"\nplayer: square \| ahead: (square|triangle)(\+coin)? \d+°(, (square|triangle)(\+coin)? \d+°)*\n", game.Run("wait 1", "screen"));
 				game.Run("press");
 				Assert.Equal(ETCConstants.ShapeType.Triangle, Singleton<ETCGameController>.instance.player.type);
 				game.Run("release");
