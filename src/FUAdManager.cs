@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Plays video ads from its networks in turn and reports when one ends.
+/// Plays video ads from its networks and reports when one ends.
 /// </summary>
 public class FUAdManager {
 	private static FUAdManager _instance;
@@ -20,8 +20,6 @@ public class FUAdManager {
 	public event FUVideoAdEndedDelegate OnFUVideoAdEnded;
 
 	List<FUAdNetworkBase> networks = new List<FUAdNetworkBase>();
-	// The network after the one that played last goes first next time.
-	int next;
 
 	FUAdManager() {
 		networks.Add(FUAdColonyManager.Instance);
@@ -45,19 +43,17 @@ public class FUAdManager {
 		return false;
 	}
 
-	/// <summary> Plays a video on the next network in turn that has one ready; nothing when none has. </summary>
+	/// <summary> Plays a video on the first network that has one ready; nothing when none has. </summary>
 	public void ShowAdRoation() {
-		for (int n = 0; n < networks.Count; n++) {
-			FUAdNetworkBase network = networks[(next + n) % networks.Count];
+		foreach (FUAdNetworkBase network in networks) {
 			if (network.PlayVideoAd()) {
 				Debug.Log("FUAdManager: video from " + network.GetProviderName());
-				next = (next + n + 1) % networks.Count;
 				return;
 			}
 		}
 	}
 
-	/// <summary> The networks give videos only, so an interstitial is the next video in turn. </summary>
+	/// <summary> The networks give videos only, so an interstitial is a video. </summary>
 	public void ShowInterstitialAd() {
 		ShowAdRoation();
 	}
