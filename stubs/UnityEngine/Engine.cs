@@ -219,12 +219,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        public static void Run(float seconds)
-        {
-            double end = Time.unscaledD + seconds - 1e-6;
-            while (Time.unscaledD < end) Frame();
-        }
-
         // ---- application events ----
         static void SendAll(string message, object arg)
         {

@@ -206,7 +206,6 @@ namespace UnityEngine
             list.Add(new Entry { owner = owner, name = name, due = Time.timeD + time, rate = rate });
         }
         internal static void Cancel(MonoBehaviour owner, string name) { list.RemoveAll(e => e.owner == (object)owner && (name == null || e.name == name)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string name) => list.Any(e => e.owner == (object)owner && (name == null || e.name == name));
         internal static void Clear() { list.Clear(); }
 
         internal static void Pass()
