@@ -18,7 +18,6 @@ namespace UnityEngine
             get { return this is Component c && c.go != null ? c.go.objName : objName; }
             set { if (this is Component c && c.go != null) c.go.objName = value; else objName = value; }
         }
-        public int GetInstanceID() => instanceId;
 
         internal static bool IsNull(Object o) => (object)o == null || o.destroyed;
         public static implicit operator bool(Object o) => !IsNull(o);
@@ -33,8 +32,6 @@ namespace UnityEngine
         public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
         public static void Destroy(Object obj) { Engine.ScheduleDestroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DestroyObject(Object obj) { Engine.ScheduleDestroy(obj, 0f); }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -42,9 +39,7 @@ namespace UnityEngine
             if (g != null) g.transform.root.gameObject.dontDestroy = true;
         }
 
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, position, rotation, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, null, null, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, null, null);
 
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
@@ -59,8 +54,6 @@ namespace UnityEngine
     // Base of asset types loaded from `.asset` files.
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type) { var o = (ScriptableObject)Activator.CreateInstance(type, true); o.name = type.Name; return o; }
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
@@ -74,8 +67,6 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
         internal IEnumerable<Type> Types => new[] { m_Type0, m_Type1, m_Type2 }.Where(t => t != null);
     }
 
@@ -83,7 +74,7 @@ namespace UnityEngine
     public sealed class ExecuteInEditMode : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -95,7 +86,7 @@ namespace UnityEngine
         Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum FontStyle { Normal }
+    public enum AudioRolloffMode { Logarithmic, Linear }
 }

@@ -12,11 +12,9 @@ namespace UnityEngine
         static float scale = 1f;
         public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledD;
-        public static float realtimeSinceStartup => (float)unscaledD;
         public static float deltaTime => delta;
         public static float unscaledDeltaTime => unscaledDelta;
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
-        public static int frameCount => Engine.FrameCount;
         internal static void Reset() { timeD = unscaledD = 0; delta = unscaledDelta = Engine.FrameStep; scale = 1f; }
     }
 
@@ -32,7 +30,6 @@ namespace UnityEngine
         internal static Touch[] touchList = new Touch[0];
         public static int touchCount => touchList.Length;
         public static Touch GetTouch(int index) => touchList[index];
-        public static Touch[] touches => (Touch[])touchList.Clone();
     }
 
     public static class Screen
@@ -50,14 +47,10 @@ namespace UnityEngine
             get { if (!string.IsNullOrEmpty(Engine.PersistentDataPath)) Directory.CreateDirectory(Engine.PersistentDataPath); return Engine.PersistentDataPath; }
         }
         public static SystemLanguage systemLanguage => Engine.SystemLanguage;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static void OpenURL(string url) { Engine.OpenUrl(url); }
         public static int loadedLevel => Engine.loadedLevel;
-        public static string loadedLevelName => Engine.loadedLevel >= 0 && Engine.loadedLevel < Engine.SceneNames.Length ? Engine.SceneNames[Engine.loadedLevel] : "";
         public static void LoadLevel(string name) { Engine.pendingScene = name; }
         public static void LoadLevel(int index) { Engine.pendingScene = Engine.SceneNames[index]; }
-        public static void Quit() { Engine.ApplicationQuit(); }
     }
 
     public static class SystemInfo
@@ -65,31 +58,16 @@ namespace UnityEngine
         public static string deviceModel => Environment.MachineName;
         public static string operatingSystem => Engine.OperatingSystem;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-        public static string deviceUniqueIdentifier => Environment.MachineName + "-" + Environment.UserName;
     }
 
     public static class Debug
     {
         public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Engine.Log("WARNING: " + message); }
         public static void LogError(object message) { Engine.Log("ERROR: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception e) { LogError(e); }
     }
 
     public struct LayerMask
     {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => Engine.layerIndex.TryGetValue(layerName ?? "", out int i) ? i : -1;
-        public static string LayerToName(int layer) => Engine.layerNames.TryGetValue(layer, out string n) ? n : "";
-        public static int GetMask(params string[] names)
-        {
-            int m = 0;
-            foreach (var n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 }
