@@ -19,7 +19,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text
         {
@@ -29,7 +28,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
 
@@ -40,7 +38,6 @@ namespace UnityEngine
         public int frequency { get; internal set; }
         public int channels { get; internal set; }
         public bool LoadAudioData() => true;
-        public bool UnloadAudioData() => true;
     }
 
     public sealed class AudioSource : Behaviour
@@ -57,7 +54,6 @@ namespace UnityEngine
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public float minDistance { get { return m_MinDistance; } set { m_MinDistance = value; } }
         public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = value; } }
         public float spatialBlend { get { return m_SpatialBlend; } set { m_SpatialBlend = value; } }
@@ -89,9 +85,6 @@ namespace UnityEngine
             startedAt = Time.unscaledD;
         }
         public void Stop() { playing = false; offset = 0f; }
-        public void Pause() { if (playing) { offset = time; playing = false; } }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         internal override void EngineEnable() { if (m_PlayOnAwake && m_Clip != null) Play(); }
         internal override void EngineDisable() { Stop(); }
@@ -105,16 +98,7 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
-        public float speed { get; set; } = 1f;
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
-        public void Play(string stateName) { playing = true; }
     }
 
     public sealed class ParticleSystem : Component
@@ -123,11 +107,9 @@ namespace UnityEngine
         [SerializeField] bool m_PlayOnAwake = true;
         [NonSerialized] double startedAt = double.NegativeInfinity;
 
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public bool isPlaying => Time.timeD < startedAt + duration;
         public void Play() { startedAt = Time.timeD; }
         public void Stop() { startedAt = double.NegativeInfinity; }
-        public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) =>
             isPlaying || withChildren && GetComponentsInChildren<ParticleSystem>().Any(p => p != this && p.isPlaying);
 
@@ -138,10 +120,6 @@ namespace UnityEngine
     public sealed class Font : Object
     {
         public Font() { objName = "Font"; }
-        public Font(string name) { objName = name; }
-        public bool dynamic => true;
-        public void RequestCharactersInTexture(string characters) { }
-        public void RequestCharactersInTexture(string characters, int size) { }
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
     }
 }

@@ -9,14 +9,12 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-    public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
+    public enum ShadowCastingMode { Off, On }
+    public enum ReflectionProbeUsage { Off, BlendProbes }
 }
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour
     {
         [SerializeField] float m_Depth;
@@ -25,9 +23,7 @@ namespace UnityEngine
         [SerializeField] float m_FieldOfView = 60f;
         [SerializeField] float m_OrthographicSize = 5f;
         [SerializeField] bool m_Orthographic;
-        [SerializeField] float m_NearClip = 0.3f, m_FarClip = 1000f;
         [SerializeField] int m_CullingMask = -1;
-        [SerializeField] CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
         [SerializeField] RenderTexture m_TargetTexture;
 
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
@@ -36,14 +32,9 @@ namespace UnityEngine
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-        public float nearClipPlane { get { return m_NearClip; } set { m_NearClip = value; } }
-        public float farClipPlane { get { return m_FarClip; } set { m_FarClip = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 
-        public static Camera[] allCameras => Engine.Live<Camera>().Where(c => c.isOn).OrderBy(c => c.depth).ToArray();
-        public static int allCamerasCount => allCameras.Length;
         public static Camera main => Engine.Live<Camera>().FirstOrDefault(c => c.isOn && c.CompareTag("MainCamera"));
 
         float TargetWidth => m_TargetTexture != null ? m_TargetTexture.width : Screen.width;
@@ -87,10 +78,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public Material() { objName = "Material"; }
-        public Material(Material source) { objName = source.objName; mainTexture = source.mainTexture; color = source.color; foreach (var kv in source.offsets) offsets[kv.Key] = kv.Value; }
-        public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Vector2 GetTextureOffset(string propertyName) => offsets.TryGetValue(propertyName, out var v) ? v : Vector2.zero;
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
     }
@@ -108,14 +95,8 @@ namespace UnityEngine
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         internal override bool EnabledSelf => m_Enabled;
-        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
         // A renderer always has a material here (the scene would have assigned one).
         public Material sharedMaterial { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; ownMaterial = false; } }
-        public Material material
-        {
-            get { if (!ownMaterial) { m_Material = new Material(sharedMaterial); ownMaterial = true; } return m_Material; }
-            set { m_Material = value; ownMaterial = true; }
-        }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
         public Rendering.ShadowCastingMode shadowCastingMode { get { return m_ShadowCastingMode; } set { m_ShadowCastingMode = value; } }
@@ -139,8 +120,6 @@ namespace UnityEngine
         public Sprite() { objName = "Sprite"; }
         public Sprite(Texture2D texture) { objName = texture != null ? texture.name : "Sprite"; this.texture = texture; }
         public Texture2D texture { get; set; }
-        public Rect rect => texture == null ? new Rect() : new Rect(0, 0, texture.width, texture.height);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite(texture);
     }
 
     public class Texture : Object
@@ -156,7 +135,6 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTexture(int width, int height, int depth) { objName = ""; w = width; h = height; this.depth = depth; }
         public static RenderTexture active { get; set; }
-        public void Release() { }
     }
 
     public sealed class Texture2D : Texture
@@ -186,12 +164,6 @@ namespace UnityEngine
         }
         static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public Color GetPixel(int x, int y)
-        {
-            int i = (y * w + x) * 4;
-            return new Color(pixels[i] / 255f, pixels[i + 1] / 255f, pixels[i + 2] / 255f, pixels[i + 3] / 255f);
-        }
 
         public byte[] EncodeToPNG() => Png.Encode(w, h, pixels, format != TextureFormat.RGB24);
 
