@@ -31,7 +31,6 @@ namespace UnityEngine
             if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T))) return (T)(object)this;
             return default(T);
         }
-        public void CallStatic(string methodName, params object[] args) { Debug.Log("AndroidJavaClass: " + className + "." + methodName + "(" + Join(args) + ")"); }
         public T CallStatic<T>(string methodName, params object[] args)
         {
             Debug.Log("AndroidJavaClass: " + className + "." + methodName + "(" + Join(args) + ")");

@@ -15,7 +15,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IScore
     {
         int rank { get; }
-        long value { get; }
     }
 
     public interface ISocialPlatform

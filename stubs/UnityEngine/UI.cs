@@ -5,8 +5,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public Color color { get; set; } = Color.black;
-        public int fontSize { get; set; } = 14;
     }
 }
 
