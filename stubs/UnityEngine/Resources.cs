@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Resources (engine not available here): reads Engine.ResourcesPath. .prefab (JSON, see
-// CONTRACTS §2) → never-awake GameObject template; .csv/.txt/.json → TextAsset; .wav → AudioClip; .controller →
+// Stand-in for UnityEngine.Resources (engine not available here): reads Engine.ResourcesPath. .prefab (JSON read by
+// BuildNode below) → never-awake GameObject template; .csv/.txt/.json → TextAsset; .wav → AudioClip; .controller →
 // RuntimeAnimatorController; .png → Texture2D or Sprite; .asset (JSON with "type") → ScriptableObject. Loads are cached.
 using System;
 using System.Collections.Generic;
@@ -57,7 +57,6 @@ namespace UnityEngine
         }
 
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             string folder = path.Trim('/');
