@@ -25,11 +25,6 @@ public static class NGUITools
 		return null;
 	}
 
-	public static T FindInParents<T> (GameObject go) where T : Component
-	{
-		return go != null ? FindInParents<T>(go.transform) : null;
-	}
-
 	// NGUI caches each widget's parent panel; this stand-in looks parents up when needed, so there is nothing to refresh.
 	public static void MarkParentAsChanged (GameObject go) { }
 

@@ -13,8 +13,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted;
 	float mStartTime, mFactor, mAmountPerDelta = 1f;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	float amountPerDelta {
 		get {
 			float a = duration > 0f ? 1f / duration : 1000f;

@@ -60,7 +60,7 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-	public enum Crispness { Never, OnDesktop, Always }
+	public enum Crispness { Never, OnDesktop }
 
 	[SerializeField] string mText = "";
 	[SerializeField] int mFontSize = 16;
