@@ -11,11 +11,11 @@ using GooglePlayGames.BasicApi;
 
 namespace GooglePlayGames.BasicApi
 {
-	public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
+	public enum LeaderboardStart { PlayerCentered = 2 }
 
-	public enum LeaderboardCollection { Public = 1, Social = 2 }
+	public enum LeaderboardCollection { Public = 1 }
 
-	public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
+	public enum LeaderboardTimeSpan { Weekly = 2 }
 
 	public class LeaderboardScoreData
 	{

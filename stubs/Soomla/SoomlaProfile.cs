@@ -25,7 +25,6 @@ namespace Soomla.Profile
 
 	public class UserProfile
 	{
-		public Provider Provider;
 		public string ProfileId, FirstName, LastName, Username, AvatarLink;
 	}
 

@@ -21,7 +21,6 @@ namespace Spine
 	{
 		public string name;
 		public float duration;
-		public string Name { get { return name; } }
 		public float Duration { get { return duration; } }
 
 		public Animation (string name, float duration)

@@ -119,7 +119,6 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
-        public Font() { objName = "Font"; }
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
     }
 }
