@@ -1,4 +1,3 @@
-using System;
 using GameAnalyticsSDK;
 using Xunit;
 using V = GameValueManager.GameValueType;
@@ -42,11 +41,7 @@ namespace Game.Tests
 		[Fact]
 		public void MenuActionsReportGiftsMusicLotteryCharactersLeaderboardAndFacebook()
 		{
-			var server = new LeaderboardServer();
-			int port = SavingTests.FreePort();
-			server.Start(port);
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
-			try
+			GameSession.WithServer(port =>
 			{
 				using (var game = new GameSession())
 				{
@@ -69,12 +64,7 @@ namespace Game.Tests
 					Assert.Contains("design Facebook:Connect", GA_Wrapper.Events);
 					Assert.Contains("design Facebook:Invite", GA_Wrapper.Events);
 				}
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-				server.Stop();
-			}
+			});
 		}
 	}
 }

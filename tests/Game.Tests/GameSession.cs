@@ -4,6 +4,8 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Host;
 using UnityEngine.StandIn;
@@ -49,6 +51,26 @@ namespace Game.Tests
 		{
 			Run("quit");
 			Boot();
+		}
+
+		/// <summary>Runs the test against a leaderboard server stand-in of its own, on a free port the game is pointed at.</summary>
+		public static void WithServer(Action<int> test)
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			// The server shares this process's thread pool with the game's blocking web requests.
+			System.Threading.ThreadPool.SetMinThreads(16, 16);
+			var server = new LeaderboardServer();
+			server.Start(port);
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
+			try { test(port); }
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+				server.Stop();
+			}
 		}
 
 		public void Dispose()

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
 using Soomla.Profile;
 using UnityEngine;
@@ -16,26 +14,6 @@ namespace Game.Tests
 {
 	public class LeaderboardTests
 	{
-		// Runs the test against a leaderboard server stand-in of its own, which the game is pointed at.
-		static void WithServer(Action<int> test)
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			// The server shares this process's thread pool with the game's blocking web requests.
-			System.Threading.ThreadPool.SetMinThreads(16, 16);
-			var server = new LeaderboardServer();
-			server.Start(port);
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
-			try { test(port); }
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-				server.Stop();
-			}
-		}
-
 		// Another player of the game talks to the server.
 		static string Post(int port, string route, string form)
 		{
@@ -61,7 +39,7 @@ namespace Game.Tests
 		[Fact]
 		public void FriendLoginListsThePlayerAndFriendsAndInvitesPayCoins()
 		{
-			WithServer(port =>
+			GameSession.WithServer(port =>
 			{
 				Post(port, "login", "fb_id=100003&name=Tom&image=&rank_scores=Default:25&friend_list=100001");
 				using (var game = new GameSession())
@@ -94,7 +72,7 @@ namespace Game.Tests
 		[Fact]
 		public void PlayGamesSignsInFirstAndGameOverShowsFriendsBestAndRank()
 		{
-			WithServer(port =>
+			GameSession.WithServer(port =>
 			{
 				Post(port, "login", "fb_id=100002&name=Priya&image=&rank_scores=Default:25&friend_list=100001");
 				using (var game = new GameSession())
@@ -130,7 +108,7 @@ namespace Game.Tests
 		[Fact]
 		public void HighScoresKeepTheBestPerCategoryAndTheProfileIsReadBack()
 		{
-			WithServer(port =>
+			GameSession.WithServer(port =>
 			{
 				using (var game = new GameSession())
 				{
@@ -168,7 +146,7 @@ namespace Game.Tests
 		[Fact]
 		public void FriendsComeInPagesAndThoseWhoLeftArePruned()
 		{
-			WithServer(port =>
+			GameSession.WithServer(port =>
 			{
 				var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 				Directory.CreateDirectory(dir);
@@ -195,7 +173,7 @@ namespace Game.Tests
 		[Fact]
 		public void LoginAndFriendScoreResponsesUpdateTheProfile()
 		{
-			WithServer(port =>
+			GameSession.WithServer(port =>
 			{
 				using (var game = new GameSession())
 				{

@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using SimpleJSON;
 using UnityEngine;
@@ -39,15 +37,6 @@ namespace Game.Tests
 			for (var watch = Stopwatch.StartNew(); !condition() && watch.Elapsed.TotalSeconds < 10; Thread.Sleep(20))
 				game.Run("wait 0.05");
 			Assert.True(condition());
-		}
-
-		internal static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 
 		[Fact]
@@ -136,11 +125,7 @@ namespace Game.Tests
 		[Fact]
 		public void OfflineTimeCountsDownTheGiftTimerAndANewDayResetsIt()
 		{
-			var server = new LeaderboardServer();
-			int port = FreePort();
-			server.Start(port);
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
-			try
+			GameSession.WithServer(port =>
 			{
 				using (var game = new GameSession())
 				{
@@ -180,12 +165,7 @@ namespace Game.Tests
 						}
 					}
 				}
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-				server.Stop();
-			}
+			});
 		}
 	}
 }
