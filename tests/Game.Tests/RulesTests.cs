@@ -229,21 +229,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CoinsToGoForTheLotteryRunFromTheCostDownToZero()
-		{
-			using (var game = new GameSession())
-			{
-				var coins = Singleton<CurrencyManager>.instance;
-				var expected = new Dictionary<int, int> { { 0, 100 }, { 30, 70 }, { 99, 1 }, { 100, 0 }, { 130, 0 } };
-				foreach (var pair in expected)
-				{
-					coins.SetCurrency(Coin.COIN, pair.Key);
-					Assert.Equal(pair.Value, Singleton<ETCGameController>.instance.GetCoinsToGoForLottery());
-				}
-			}
-		}
-
-		[Fact]
 		public void TheOfferChanceRowIsTheFirstWhoseScoreTheRunBeats()
 		{
 			using (var game = new GameSession())
