@@ -117,6 +117,9 @@ namespace Game.Tests
 					values.SetInt(GameValueManager.GameValueType.CURRENT_SCORE, 9);
 					Assert.True(values.SubmitHighScore());
 					Assert.Contains("\"response\":\"submit\",\"code\":\"1800\"", game.Run("wait 1"));
+					// Neither a tie nor a lower score is a new best.
+					Assert.False(values.SubmitHighScore());
+					values.SetInt(GameValueManager.GameValueType.CURRENT_SCORE, 4);
 					Assert.False(values.SubmitHighScore());
 					Profiles.SubmitToLeaderboard(4f);
 					Assert.DoesNotContain("Submit:", game.Run("wait 1"));

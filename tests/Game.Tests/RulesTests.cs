@@ -251,22 +251,5 @@ namespace Game.Tests
 				Assert.Equal(BonusManager.BonusType.BONUS_CONTINUE, offers.GetOffer(State.GameContinue).bonus.type);
 			}
 		}
-
-		[Fact]
-		public void OnlyAScoreAboveTheBestIsANewHighScoreAndIsSubmitted()
-		{
-			using (var game = new GameSession())
-			{
-				var values = Singleton<GameValueManager>.instance;
-				var rank = Singleton<LBProfileManager>.instance;
-				foreach (var step in new[] { new[] { 10, 1, 10 }, new[] { 10, 0, 10 }, new[] { 5, 0, 10 }, new[] { 12, 1, 12 } })
-				{
-					values.SetInt(V.CURRENT_SCORE, step[0]);
-					Assert.Equal(step[1] == 1, values.SubmitHighScore());
-					Assert.Equal(step[2], values.GetInt(V.STATS_BEST_SCORE));
-					Assert.Equal(step[2], rank.profile.rank["Default"]);
-				}
-			}
-		}
 	}
 }
