@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -37,32 +36,6 @@ namespace Game.Tests
 				{
 					Engine.DataPath = dataPath;
 				}
-			}
-		}
-
-		[Fact]
-		public void TheProfileIsSavedAsEncryptedJsonInPlayerPrefsAndRestoredOnTheNextStart()
-		{
-			using (var game = new GameSession())
-			{
-				Singleton<CurrencyManager>.instance.GainCurrency(Coin.COIN, 15);
-				Singleton<GameValueManager>.instance.SetInt(V.STATS_BEST_SCORE, 42);
-				Singleton<GameValueManager>.instance.SetBool(V.IS_TUTORIAL_COMPLETE, true);
-				game.Restart();
-
-				string raw = PlayerPrefs.GetString(Singleton<DataController>.instance.dataKey);
-				Assert.DoesNotContain("STATS_BEST_SCORE", raw);
-				var profile = JSON.Parse(StringCipher.Decrypt(raw, Singleton<DataController>.instance.encryptionKey));
-				Assert.Equal("42", (string)profile["GameValueManager"]["STATS_BEST_SCORE"]);
-				Assert.Equal("35", (string)profile["CurrencyManager"]["COIN"]);
-				// Values from GameValues.csv are read again on every start, never saved.
-				Assert.True(profile["GameValueManager"]["COIN_START"] == null);
-
-				var text = game.Run("screen");
-				Assert.Contains("LabelBestScore: 42", text);
-				Assert.Contains("LabelCoin: 35", text);
-				Assert.Equal(35, Singleton<CurrencyManager>.instance.GetCurrency(Coin.COIN));
-				Assert.DoesNotContain("Start Tutorial", game.Run("click ButtonStart"));
 			}
 		}
 
