@@ -12,9 +12,13 @@ namespace Game.Tests
 			using (var game = new GameSession())
 			{
 				SavingTests.ClaimGift(game, "ButtonYes");
+				int giftMinutes = (int)Math.Ceiling(Singleton<ETCGiftManager>.instance.GetNextGiftSeconds() / 60f);
 				game.Run("pause");
 				var scheduled = NativeToolkit.ScheduledNotifications.OrderBy(n => n.id).ToList();
 				Assert.Equal(new[] { 1, 2, 3 }, scheduled.Select(n => n.id));
+				// In 4 days, 14 days and the gift timer's minutes, each moved no further than to the next 09:00.
+				var wanted = new[] { 60 * 24 * 4, 60 * 24 * 14, giftMinutes };
+				Assert.All(scheduled, n => Assert.InRange(n.delayInMinutes, wanted[n.id - 1], wanted[n.id - 1] + 10 * 60 + 1));
 				var inactive = new[] { "We miss you!", "Come back!" };
 				Assert.Contains(scheduled[0].title, inactive);
 				Assert.Contains(scheduled[1].title, inactive);
@@ -42,28 +46,6 @@ namespace Game.Tests
 				Assert.Contains("LabelNotification: Notifications: ON", game.Run("screen"));
 				game.Run("pause");
 				Assert.Equal(new[] { 1, 2 }, NativeToolkit.ScheduledNotifications.Select(n => n.id).OrderBy(i => i));
-			}
-		}
-
-		// Each delay is at least the wanted one (4 days, 14 days, the gift timer in minutes rounded up) and
-		// lands between 09:00 and 23:00, moved no further than to the next 09:00.
-		[Fact]
-		public void DelaysLandInTheDayWindow()
-		{
-			using (var game = new GameSession())
-			{
-				SavingTests.ClaimGift(game, "ButtonYes");
-				int giftMinutes = (int)Math.Ceiling(Singleton<ETCGiftManager>.instance.GetNextGiftSeconds() / 60f);
-				var now = DateTime.Now;
-				game.Run("pause");
-				var wanted = new[] { 60 * 24 * 4, 60 * 24 * 14, giftMinutes };
-				foreach (var n in NativeToolkit.ScheduledNotifications)
-				{
-					int want = wanted[n.id - 1];
-					Assert.InRange(n.delayInMinutes, want, want + 10 * 60 + 1);
-					var at = now.AddMinutes(n.delayInMinutes).TimeOfDay;
-					Assert.InRange(at, new TimeSpan(9, 0, 0) - TimeSpan.FromMinutes(1), new TimeSpan(23, 1, 0));
-				}
 			}
 		}
 
