@@ -162,6 +162,9 @@ namespace Game.Tests
 							// The waiting gift is still there at the next start.
 							nextDay.Restart();
 							Assert.Equal(waiting, Singleton<ETCGiftManager>.instance.gift.name);
+							// Claimed, it starts GiftTimer over: the next gift comes in 2 minutes.
+							Singleton<ETCGiftManager>.instance.ClaimGift();
+							Assert.Equal(120, Singleton<ETCGiftManager>.instance.GetNextGiftSeconds());
 						}
 					}
 				}
