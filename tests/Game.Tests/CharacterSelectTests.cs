@@ -213,11 +213,15 @@ namespace Game.Tests
 		[Fact]
 		public void AnAdOfferGrantsItsCoinsOnce()
 		{
-			using (var game = new GameSession())
+			using (var game = Autopilot.Veteran())
 			{
-				var select = Singleton<ETCUIController>.instance.Get<UICharacterSelect>();
-				select.offer = Singleton<ETCOfferManager>.instance.GetOffer(ETCGameController.GameState.CharacterSelect);
-				var screen = game.Run("click ButtonCharacterSelect", "wait 1", "screen");
+				// Game over makes the character screen's offer (OfferChance.csv: a video at any score).
+				UnityEngine.Random.InitState(8);
+				game.Run("click ButtonStart", "wait 0.5");
+				Autopilot.PlayTo(game, 1);
+				Autopilot.Die(game);
+				game.Run("wait 6");
+				var screen = game.Run("click UIGameOver/ButtonCharacterSelect", "wait 1", "screen");
 				Assert.Contains("LabelAdsCoin: 20", screen);
 				var coins = Singleton<CurrencyManager>.instance.GetCurrency(CurrencyManager.CurrencyType.COIN);
 				screen = game.Run("click ButtonAds", "wait 6", "screen");
