@@ -18,6 +18,8 @@ namespace Host
 		static float CentreY { get { return Engine.ScreenHeight / 2f; } }
 
 		static StringBuilder output;
+		// The game also logs from other threads (its web requests).
+		static readonly object outputLock = new object();
 		static bool hooked;
 		static readonly string engineDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");  // the engine's default
 		static string hostDataPath;
@@ -70,7 +72,7 @@ namespace Host
 			Engine.SetExecutionOrder(typeof(FUUtilityManager), -50);
 			if (!hooked)
 			{
-				Engine.Logged += line => { if (output != null) output.AppendLine(line); };
+				Engine.Logged += line => { lock (outputLock) if (output != null) output.AppendLine(line); };
 				hooked = true;
 			}
 			Screens.Reset();
@@ -96,15 +98,19 @@ namespace Host
 					e = e.InnerException;
 				Print("ERROR: " + e);
 			}
-			var text = output.ToString().TrimEnd('\n', '\r');
-			output = null;
-			return text;
+			lock (outputLock)
+			{
+				var text = output.ToString().TrimEnd('\n', '\r');
+				output = null;
+				return text;
+			}
 		}
 
 		static void Print(string line)
 		{
-			if (output != null)
-				output.AppendLine(line);
+			lock (outputLock)
+				if (output != null)
+					output.AppendLine(line);
 			if (Engine.EchoLog)
 				Console.WriteLine(line);
 		}

@@ -28,7 +28,6 @@ namespace GooglePlayGames
 {
 	public class PlayGamesScore : IScore
 	{
-		public string userID;
 		public long value { get; set; }
 		public int rank { get; set; }
 	}
@@ -99,7 +98,7 @@ namespace GooglePlayGames
 			Dictionary<string, long> boardScores;
 			long mine;
 			if (!user.authenticated || !scores.TryGetValue (board, out boardScores) || !boardScores.TryGetValue (user.id, out mine)) return null;
-			return new PlayGamesScore { userID = user.id, value = mine, rank = 1 + boardScores.Values.Count (s => s > mine) };
+			return new PlayGamesScore { value = mine, rank = 1 + boardScores.Values.Count (s => s > mine) };
 		}
 
 		public void LoadScores (string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection,

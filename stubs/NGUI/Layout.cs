@@ -75,7 +75,7 @@ public class UIAnchor : MonoBehaviour
 	}
 }
 
-// The host delivers touches (CONTRACTS §5); it sends them to a layer only while that layer camera's UICamera is enabled.
+// The host delivers touches; it sends them to a layer only while that layer camera's UICamera is enabled.
 public class UICamera : MonoBehaviour
 {
 	public static GameObject fallThrough;

@@ -82,7 +82,7 @@ public class UISprite : UIBasicSprite
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] string mSpriteName;
 
-	// The sprite's own atlas, else the game's one atlas (CONTRACTS §4).
+	// The sprite's own atlas, else the game's one atlas.
 	public UIAtlas atlas {
 		get { return mAtlas != null ? mAtlas : Resources.Load<UIAtlas>("Atlas/GameAtlas"); }
 		set { mAtlas = value; }

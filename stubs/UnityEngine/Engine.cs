@@ -23,7 +23,6 @@ namespace UnityEngine.StandIn
         public static event Action<string> UrlOpened;
 
         internal static readonly Dictionary<string, int> layerIndex = new Dictionary<string, int>();
-        internal static readonly Dictionary<int, string> layerNames = new Dictionary<int, string>();
         static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> live = new List<Component>();
@@ -37,7 +36,7 @@ namespace UnityEngine.StandIn
         public static int FrameCount { get; private set; }
         public static IEnumerable<GameObject> SceneRoots => objects.Where(g => !g.destroyed && g.tr.parentT == null).ToList();
 
-        public static void RegisterLayer(int index, string name) { layerIndex[name] = index; layerNames[index] = name; }
+        public static void RegisterLayer(int index, string name) { layerIndex[name] = index; }
         public static void SetExecutionOrder(Type type, int order) { executionOrder[type] = order; }
         static int OrderOf(Component c) => executionOrder.TryGetValue(c.GetType(), out int o) ? o : 0;
 

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's media components and assets (engine not available here): silent AudioSource that keeps time,
-// Animator keeping parameters, ParticleSystem alive for a duration, Font, TextAsset, AudioClip, RuntimeAnimatorController.
+// Animator, ParticleSystem alive for a duration, Font, TextAsset, AudioClip, RuntimeAnimatorController.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
@@ -9,8 +8,7 @@ namespace UnityEngine.Experimental.Director
 {
     public class DirectorPlayer : Behaviour
     {
-        [NonSerialized] internal bool playing = true;
-        public void Stop() { playing = false; }
+        public void Stop() { }
     }
 }
 
@@ -34,9 +32,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; internal set; }
-        public int samples { get; internal set; }
-        public int frequency { get; internal set; }
-        public int channels { get; internal set; }
         public bool LoadAudioData() => true;
     }
 
@@ -95,10 +90,9 @@ namespace UnityEngine
     public sealed class Animator : Experimental.Director.DirectorPlayer
     {
         [SerializeField] RuntimeAnimatorController m_Controller;
-        [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public void SetBool(string name, bool value) { }
     }
 
     public sealed class ParticleSystem : Component

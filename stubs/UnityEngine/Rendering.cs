@@ -91,12 +91,11 @@ namespace UnityEngine
         [SerializeField] Rendering.ShadowCastingMode m_ShadowCastingMode = Rendering.ShadowCastingMode.On;
         [SerializeField] Rendering.ReflectionProbeUsage m_ReflectionProbeUsage = Rendering.ReflectionProbeUsage.BlendProbes;
         [SerializeField] bool m_ReceiveShadows = true, m_UseLightProbes = true;
-        [NonSerialized] bool ownMaterial;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         internal override bool EnabledSelf => m_Enabled;
         // A renderer always has a material here (the scene would have assigned one).
-        public Material sharedMaterial { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; ownMaterial = false; } }
+        public Material sharedMaterial { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
         public Rendering.ShadowCastingMode shadowCastingMode { get { return m_ShadowCastingMode; } set { m_ShadowCastingMode = value; } }
@@ -132,8 +131,7 @@ namespace UnityEngine
     public sealed class RenderTexture : Texture
     {
         internal Color contents = Color.clear;
-        public int depth { get; set; }
-        public RenderTexture(int width, int height, int depth) { objName = ""; w = width; h = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { objName = ""; w = width; h = height; }
         public static RenderTexture active { get; set; }
     }
 

@@ -105,22 +105,18 @@ namespace UnityEngine
         static AudioClip ReadWav(byte[] d)
         {
             var clip = new AudioClip();
-            int byteRate = 0, blockAlign = 1;
+            int byteRate = 0;
             for (int p = 12; p + 8 <= d.Length;)
             {
                 string id = System.Text.Encoding.ASCII.GetString(d, p, 4);
                 int size = BitConverter.ToInt32(d, p + 4);
                 if (id == "fmt ")
                 {
-                    clip.channels = BitConverter.ToInt16(d, p + 10);
-                    clip.frequency = BitConverter.ToInt32(d, p + 12);
                     byteRate = BitConverter.ToInt32(d, p + 16);
-                    blockAlign = Math.Max((int)BitConverter.ToInt16(d, p + 20), 1);
                 }
                 else if (id == "data")
                 {
                     int len = Math.Min(size, d.Length - p - 8);
-                    clip.samples = len / blockAlign;
                     clip.length = byteRate > 0 ? (float)len / byteRate : 0f;
                 }
                 p += 8 + size + (size & 1);

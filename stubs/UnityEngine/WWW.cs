@@ -16,13 +16,11 @@ namespace UnityEngine
         readonly Task task;
         byte[] body = new byte[0];
         string err;
-        public readonly string url;
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             task = Fetch(url, postData, headers ?? new Dictionary<string, string>());
         }
 
