@@ -51,7 +51,7 @@ public class Bonus : MonoBehaviour {
     }
     float v;
     // Text that fails to parse gives 0, but the original string is still kept in valueStrings.
-    float.TryParse(value, out v);
+    float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v);
 
     // Clamp
     v  = Mathf.Clamp(v, float.MinValue, float.MaxValue);

@@ -16,10 +16,11 @@ public class BonusManager : DataManager<BonusManager> {
   public delegateOnBonusReceived OnBonusReceived;
 
   /// <summary>
-  /// Runs on both activation and deactivation, and no case reads didActivate, so each effect runs
-  /// on both events.
+  /// Runs on both activation and deactivation; each effect applies on activation only.
   /// </summary>
   void OnBonus(Bonus bonus, float multiplier, bool didActivate) {
+    if (!didActivate)
+      return;
     switch (bonus.type) {
       case BonusType.BONUS_COIN:
         CurrencyManager.instance.GainCurrency(CurrencyManager.CurrencyType.COIN, bonus.value);

@@ -67,7 +67,7 @@ public class Camera2DTouch : MonoBehaviour
         PYTapController.instance.OnPinchChanged += delegate(float d, float a) 
         {
             if(isPinchEnabled)
-                targetZoom += pinchSpeed * d; 
+                targetZoom = Mathf.Clamp(targetZoom + pinchSpeed * d, pinchOffsetMin, pinchOffsetMax); 
         };
         PYTapController.instance.OnTouch += delegate(Vector3 d, Vector3 p)
         {           
@@ -90,6 +90,7 @@ public class Camera2DTouch : MonoBehaviour
         // Derives the starting zoom from the current field of view so the first UpdateZoom does
         // not jump.
         _zoom = (cam.fieldOfView - fovMin) / (fovMax - fovMin);
+        targetZoom = _zoom;
     }
     /// <summary>
     /// Speed is 1 at the target and falls linearly to 0 at leeway away, e.g. current 100, leeway

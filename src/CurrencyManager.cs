@@ -122,9 +122,12 @@ public class CurrencyManager : DataManager<CurrencyManager> {
     base.OnRestore(ref node);
   }
 
+  // Spends issued with an animation that has not finished yet.
+  double pendingSpend;
+
   // Convenience methods
   public bool SpendCurrency(CurrencyType type, double amount, PYAnimation anim = null) {
-    double current = GetCurrency(type);
+    double current = GetCurrency(type) - pendingSpend;
     // When the balance is short, nothing changes and listeners get the shortfall. Holding 30 and
     // needing 50 reports 20.
     if (current >= amount) {
@@ -144,8 +147,11 @@ public class CurrencyManager : DataManager<CurrencyManager> {
 
   void ChangeCurrency(CurrencyType type, double amount, PYAnimation anim = null) {
     if (anim != null) {
-      // With an animation, the balance changes only when the animation reports finishing.
+      // With an animation, the balance changes only when the animation reports finishing; until
+      // then a spend counts against the balance that SpendCurrency checks.
+      pendingSpend -= System.Math.Min(amount, 0);
       anim.onFinish += () => {
+        pendingSpend += System.Math.Min(amount, 0);
         ChangeCurrencyHelper(type, amount);
       };
     } else {

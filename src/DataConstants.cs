@@ -24,7 +24,7 @@ public class DataConstants {
       sum += item.GetRarity();
     }
     // Get random item between 0 and sum
-    float rn = Mathf.CeilToInt(Random.Range(0f, sum));
+    float rn = Random.Range(0f, sum);
 
     // Discover where rn lies on weighted list
     float wSum = 0;

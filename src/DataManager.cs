@@ -263,7 +263,7 @@ public class DataManager<Instance> : Singleton<Instance> where Instance : Single
     {
         float result = 0f;
         if (dict.ContainsKey(key))
-            float.TryParse(dict[key], out result);
+            float.TryParse(dict[key], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
 
         return result;
     }
@@ -273,7 +273,7 @@ public class DataManager<Instance> : Singleton<Instance> where Instance : Single
     {
         double result = 0.0;
         if (dict.ContainsKey(key))
-            double.TryParse(dict[key], out result);
+            double.TryParse(dict[key], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
 
         return result;
     }

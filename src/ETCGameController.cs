@@ -346,14 +346,14 @@ public class ETCGameController : Singleton<ETCGameController>
 		var rnd = PYUtil.RandomFromArray(dictionaryDeathScreens[index]);
 		yield return new WaitForSeconds(player.spine.currentAnimation.duration / count * rnd);
 
-		Camera uiCam = Singleton<GameLayerController>.instance.GetLayer(GameLayerController.GameLayerMask.Default).cam;
+		Camera uiCam = Singleton<GameLayerController>.instance.GetLayer(GameLayerController.GameLayerMask.UI).cam;
 		Camera worldCam = Singleton<GameLayerController>.instance.GetLayer(GameLayerController.GameLayerMask.Default).cam;
 		var p = NGUIMath.WorldToLocalPoint(player.transform.position, worldCam, uiCam, uiCam.transform);
 		var size = Singleton<GameLayerController>.instance.screenSize / 2;
 		// Keeps the fixed 1120x912 capture area fully on screen around the player.
 		p.x = Mathf.Clamp(p.x, -size.x + ETCConstants.ScreenShotSize.x / 2, size.x - ETCConstants.ScreenShotSize.x / 2);
 		p.y = Mathf.Clamp(p.y, -size.y + ETCConstants.ScreenShotSize.y / 2, size.y - ETCConstants.ScreenShotSize.y / 2);
-		Singleton<PYScreenShotController>.instance.TakeScreenShot(uiCam, p, ETCConstants.ScreenShotSize);
+		Singleton<PYScreenShotController>.instance.TakeScreenShot(worldCam, p, ETCConstants.ScreenShotSize);
 
 	}
 

@@ -76,7 +76,7 @@ public class ETCLabel : MonoBehaviour
 					currentValue = v;
 					SetText (((int)currentValue).ToString (), false);
 				}
-				yield return new WaitForSeconds (deltaTime);
+				yield return null;
 			}
 		}
 		SetText (((int)value).ToString (), false);

@@ -98,7 +98,7 @@ public class ETCPlanetMode : MonoBehaviour {
   void UpdateMono () {
     // The dark background applies only while mono mode is on.
     var isDark = monoStyle == MonoStyle.Dark && isMonoMode;
-    Singleton<GameLayerController>.instance.GetLayer (GameLayerController.GameLayerMask.Default).cam.backgroundColor = isDark ? Color.white : new Color(220f/255f, 220f/255f, 220f/255f);
+    Singleton<GameLayerController>.instance.GetLayer (GameLayerController.GameLayerMask.Default).cam.backgroundColor = isDark ? Color.black : new Color(220f/255f, 220f/255f, 220f/255f);
     planet.spawner.UpdateShapes ();
   }
 

@@ -212,8 +212,8 @@ public class ETCUIObject : PYUIObject
 
 	protected void ShowBackPanelCustom (GameLayerController.GameLayerMask layer = GameLayerController.GameLayerMask.UI, Color color = default(Color), float duration = 0.3f, string sortingLayerName = null) {
 		Singleton<ETCPanelController>.instance.GetPanel(layer).Show(color, duration, sortingLayerName);
-		// Each layer is recorded so HideBackPanel can hide it; entries are never removed, so a
-		// layer shown twice is hidden twice.
+		// Each layer is recorded so HideBackPanel can hide it; a layer shown twice is hidden twice,
+		// and the record is emptied on hiding.
 		panelLayers.Add(layer);
 	}
 
@@ -236,6 +236,7 @@ public class ETCUIObject : PYUIObject
 		foreach (var layer in panelLayers) {
 			Singleton<ETCPanelController>.instance.GetPanel(layer).Hide(0.3f);
 		}
+		panelLayers.Clear();
 	}
 	
 	protected virtual void OnTouchAnywhere () {

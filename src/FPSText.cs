@@ -27,7 +27,7 @@ public class FPSText : MonoBehaviour {
 			timeleft -= Time.deltaTime;
 			// Adds the frame's rate scaled by timeScale: 60 per frame at 60 fps, and 0 while
 			// paused.
-			accum += Time.timeScale / Time.deltaTime;
+			accum += Time.deltaTime > 0f ? Time.timeScale / Time.deltaTime : 0f;
 			++frames;
 
 			// Interval ended - update GUI text and start new interval

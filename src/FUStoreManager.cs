@@ -100,12 +100,12 @@ public class FUStoreManager
 					pId = product["TEST_PRODUCT_ID"];
 					pId = product["PRODUCT_ID_ANDROID"];
 
-					// IAP_DOLLARS is parsed with the device's current culture.
+					// IAP_DOLLARS is written with a dot, whatever the device's culture.
 					FUStoreProduct foundProduct = new FUStoreProduct (
 							pId,
 							product ["TITLE"],
 							product ["DESCRIPTION"],
-							Convert.ToDouble (product ["IAP_DOLLARS"]),
+							Convert.ToDouble (product ["IAP_DOLLARS"], System.Globalization.CultureInfo.InvariantCulture),
 							value,
 							type
 					);
@@ -168,8 +168,6 @@ public class FUStoreManager
 	private void OnMarketItemsRefreshFailed (string error)
 	{
 		UnityEngine.Debug.Log ("OnMarketItemsRefreshFailed");
-		consumableProducts = null;
-		nonconsumableProducts = null;
 
 		// Callback
 		if (OnProductInfoRefreshed != null) { 
@@ -322,11 +320,12 @@ public class FUStoreManager
 			
 			Dictionary<string, string> tmpDict = new Dictionary<string, string> ();
 			
-			// Fields beyond the header count are dropped.
+			// Fields beyond the header count are dropped; missing ones, as on an empty last line, are
+			// empty.
 			for (int j = 0; j < headers.Length; j++) {
 				string header = headers [j].Trim ();
 
-				tmpDict [header] = fields [j];
+				tmpDict [header] = j < fields.Length ? fields [j] : string.Empty;
 			}
 			
 			result [i - 1] = tmpDict;

@@ -30,6 +30,8 @@ public class FUUtilityManager : FUSingleton<FUUtilityManager>
     private float timeout = 5f;
     private bool shouldCheckTimeout;
     private float timeoutCounter;
+    // Set by the web callback's thread; Update hands it on.
+    private Tuple<bool, DateTime> fetchedResult;
 
 	private float iOSVersion;
 
@@ -70,8 +72,8 @@ public class FUUtilityManager : FUSingleton<FUUtilityManager>
 	#region Internet Time
 
 	/// <summary>
-	/// The response arrives on a thread-pool callback, while Update counts the timeout on the main
-	/// thread.
+	/// The response arrives on a thread-pool callback, while Update counts the timeout and reports
+	/// the result on the main thread.
 	/// </summary>
 	public void GetUTCTimeASyncFromHeadRequest()
 	{
@@ -81,12 +83,19 @@ public class FUUtilityManager : FUSingleton<FUUtilityManager>
 		timeoutCounter = 0;
 		// Set before the request starts so Update counts from this moment.
 		shouldCheckTimeout = true;
+		fetchedResult = null;
         webRequest.BeginGetResponse(new AsyncCallback(FinishWebRequest), webRequest);
 
 	}
 
 	void Update()
 	{
+		var fetched = fetchedResult;
+		if (fetched != null && shouldCheckTimeout)
+		{
+			fetchedResult = null;
+			SendOutTimeResult(fetched.Item1, fetched.Item2);
+		}
 		if (shouldCheckTimeout) 
 		{
 			timeoutCounter+= Time.deltaTime;
@@ -112,17 +121,17 @@ public class FUUtilityManager : FUSingleton<FUUtilityManager>
 			{   
 				string todaysDates = response.GetResponseHeader("Date");
 				// The HTTP Date header is converted to UTC before it is reported.
-				dateTime = Convert.ToDateTime(todaysDates).ToUniversalTime();
+				dateTime = Convert.ToDateTime(todaysDates, System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
 				success = true;
 				Debug.Log ("ServerTime - Time Fetched");
-				SendOutTimeResult(success,dateTime);
+				fetchedResult = Tuple.Create(success,dateTime);
 			}
-			
+			response.Close();
 		}
 		catch(System.Exception)
 		{
 			Debug.Log ("ServerTime - No Internet Exception");
-			SendOutTimeResult(false,DateTime.UtcNow);
+			fetchedResult = Tuple.Create(false,DateTime.UtcNow);
 		}
 		
 	}

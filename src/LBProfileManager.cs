@@ -152,16 +152,18 @@ public class LBProfileManager: Singleton<LBProfileManager>
 		{
 			if (profileDatExist)
 			{
-				FileStream profileFile = new FileStream(profileDatPath, FileMode.Open, FileAccess.Read);
-				profile = (LBProfile)formatter.Deserialize(profileFile);
-				profileFile.Close();
+				using (FileStream profileFile = new FileStream(profileDatPath, FileMode.Open, FileAccess.Read))
+				{
+					profile = (LBProfile)formatter.Deserialize(profileFile);
+				}
 			}
 
 			if (friendDatExist)
 			{
-				FileStream friendFile = new FileStream(friendDatPath, FileMode.Open, FileAccess.Read);
-				friends = (Dictionary<string, LBFriend>)formatter.Deserialize(friendFile);
-				friendFile.Close();
+				using (FileStream friendFile = new FileStream(friendDatPath, FileMode.Open, FileAccess.Read))
+				{
+					friends = (Dictionary<string, LBFriend>)formatter.Deserialize(friendFile);
+				}
 			}
 		}
 		catch(Exception e)
@@ -456,9 +458,11 @@ public class LBProfileManager: Singleton<LBProfileManager>
 
 			if (OnFacebookUserSwitched != null)
 			{
-				// Throws KeyNotFoundException if the server returned no Default score, since rank
-				// was just rebuilt from the response.
-				OnFacebookUserSwitched(profile.rank[LeaderboardConstants.LBCategory.Default.ToString()]);
+				// Rank was just rebuilt from the response; a player the server holds no Default score
+				// for gets 0.
+				float defaultScore;
+				profile.rank.TryGetValue(LeaderboardConstants.LBCategory.Default.ToString(), out defaultScore);
+				OnFacebookUserSwitched(defaultScore);
 			}
 
 			if (OnShouldUpdateLeaderboardUI != null)

@@ -78,14 +78,14 @@ public class LBUser
 
 	private string GetDisplayName()
 	{        
-		// Names over 15 characters become the first 14 plus "...", e.g. 20 characters give 17;
-		// throws if username is null.
-		if (username.Length > 15)
+		// Names over 15 characters become the first 14 plus "...", e.g. 20 characters give 17; no
+		// username gives an empty name.
+		if (username != null && username.Length > 15)
 		{
 			return username.Substring(0, 14) + "...";
 		}
 
-		return username;
+		return username ?? string.Empty;
 	}
 
 

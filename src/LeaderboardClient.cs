@@ -11,8 +11,8 @@ public class LeaderboardClient : MonoBehaviour {
 	private string azureApplicationKeyHeader = "X-ZUMO-APPLICATION";
 	private string azureApplicationKey = "STAGING_APPLICATION_KEY_PLACEHOLDER";
 
-	private string hubPolicyName = "DefaultFullSharedAccessSignature";
-	private string hubPrimaryKey = "STAGING_HUB_PRIMARY_KEY_PLACEHOLDER";
+	private string hubPolicyName = "DefaultListenSharedAccessSignature";
+	private string hubPrimaryKey = "STAGING_HUB_LISTEN_KEY_PLACEHOLDER";
 	private string hubDeviceregistrationURL = "https://push-staging.example/notifications-staging/registrations/?api-version=2015-01";
 
 	string routeLogin = "login";
@@ -26,7 +26,7 @@ public class LeaderboardClient : MonoBehaviour {
 			baseURL = (System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://scores-live.example/") + "api/";
 			azureApplicationKey = "LIVE_APPLICATION_KEY_PLACEHOLDER";
 
-			hubPrimaryKey = "LIVE_HUB_PRIMARY_KEY_PLACEHOLDER";
+			hubPrimaryKey = "LIVE_HUB_LISTEN_KEY_PLACEHOLDER";
 			hubDeviceregistrationURL = (System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") is string server ? server + "push/" : "https://push-live.example/") + "notifications-live/registrations/?api-version=2015-01";
 		}
 
@@ -103,7 +103,7 @@ public class LeaderboardClient : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField(LeaderboardConstants.AUTH_TOKEN, auth_token);
 		form.AddField(LeaderboardConstants.CATEGORY, category.ToString());
-		form.AddField(LeaderboardConstants.SCORE, score.ToString());
+		form.AddField(LeaderboardConstants.SCORE, score.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		form.AddField(LeaderboardConstants.FRIEND_LIST, friendList);
 		form.AddField(LeaderboardConstants.NOTIFICATION_TEXT, notification_text);
 		

@@ -78,8 +78,9 @@ public class PYAudioController : Singleton<PYAudioController>
                 source.clip = audioclip;
                 source.clip.LoadAudioData();
                 // Starts silent. Play fades it up to full.
-                source.volume = 0;
+                p.Reset();
             }
+            source.mute = _mute;
 
             pList.Add(p);
         }

@@ -145,7 +145,7 @@ public class PYAudioPlayer : MonoBehaviour
 
             fadeVolume = start + (targetVolume - start) * (elapsedTime / duration);
 
-            yield return new WaitForSeconds(0.02f);
+            yield return null;
         }
 
         fadeVolume = targetVolume;
@@ -169,7 +169,7 @@ public class PYAudioPlayer : MonoBehaviour
 
             source.pitch = start + (targetPitch - start) * (elapsedTime / duration);
 
-            yield return new WaitForSeconds(0.02f);
+            yield return null;
         }
 
         source.pitch = targetPitch;

@@ -17,6 +17,8 @@ public class PYFlash : Singleton<PYFlash> {
 
 	#region METHODS ========================================================================================
 	public void Flash(Color color, float fadeInDuration = 0.1f, float fadeOutDuration = 0.5f, float opacity = 1) {
+		// A new flash replaces one still running, so the earlier one cannot cut it short.
+		StopAllCoroutines ();
 		StartCoroutine (FlashHelper (color, fadeInDuration, fadeOutDuration, opacity));
 	}
 

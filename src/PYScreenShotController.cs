@@ -48,11 +48,11 @@ public class PYScreenShotController : Singleton<PYScreenShotController>
         float x = 0;
         float y = 0;
 
-        // With 1920x2560 and a 2048 limit: sf 0.75, sh 2048, sw 1920, and k 0.8.
+        // With 1920x2560 and a 2048 limit: sf 0.75, sh 2048, sw 1536, and k 0.8.
         float sf = w / h;
 
         float sh = Mathf.Min(h, textureSize.y);
-        float sw = h * sf;
+        float sw = sh * sf;
 
         float k = sh / h;
 
@@ -77,9 +77,15 @@ public class PYScreenShotController : Singleton<PYScreenShotController>
             h = (int)(y2 - y1);
 
             // position is measured from the centre, so half the render size is added. For example,
-            // position (0,0) and size (500,500) become a 400x400 read starting at (760,824).
+            // position (0,0) and size (500,500) become a 400x400 read starting at (568,824).
             x = (int)x1 + sw/2.0f;
             y = (int)y1 + sh/2.0f;
+        }
+        else
+        {
+            // The full screen is the whole render texture.
+            w = sw;
+            h = sh;
         }
 
         RenderTexture rt = new RenderTexture((int)sw, (int)sh, 24);

@@ -88,12 +88,12 @@ public class PYTransform2D : MonoBehaviour
     {
         if (canUpdate)
         {
-            updateCounter += dt;
+            float lastCounter = updateCounter;
             if (duration > 0f)
                 updateCounter += dt / this.duration;
             else
                 updateCounter = 1f;
-            value += updateCounter * this.amount;
+            value += (Mathf.Min(updateCounter, 1f) - lastCounter) * this.amount;
 
             if (updateCounter >= 1f)
             {

@@ -53,7 +53,8 @@ public class PYUIController : Singleton<PYUIController>
         PYUILayer layer = GetLayer(layerName);
         GameObject obj = null;
 
-        layer.dict.TryGetValue(prefabPath, out obj);
+        // Entries are stored under the object's name, the last path segment.
+        layer.dict.TryGetValue(prefabPath.Substring(prefabPath.LastIndexOf('/') + 1), out obj);
 
         if (obj == null)
         {
@@ -157,14 +158,18 @@ public class PYUIController : Singleton<PYUIController>
         PYUILayer layer = GetLayer(layerName);
         GameObject prev = GetPrev(layerName);
 
-        // Searches from the top down, so the most recent entry for obj is the one removed.
+        // Searches from the top down, so the most recent entry for obj is the one removed. The screen
+        // below comes back only when obj was on top.
         for (int i = layer.list.Count - 1; i >= 0; i--)
         {
             if (layer.list[i] == obj)
             {
                 layer.list.RemoveAt(i);
                 disable(obj);
-                enable(prev);
+                if (i == layer.list.Count)
+                {
+                    enable(prev);
+                }
                 updateLayer(layerName);
                 return true;
             }
@@ -193,13 +198,13 @@ public class PYUIController : Singleton<PYUIController>
         // name, not by reference.
         while (layer.list.Count > 0)
         {
-            HideCurrent(layerName);
-
             GameObject current = GetCurrent(layerName);
             if (current != null && current.name == obj.name)
             {
                 break;
             }
+
+            HideCurrent(layerName);
         }
 
         updateLayer(layerName);
@@ -329,8 +334,8 @@ public class PYUIController : Singleton<PYUIController>
 
         // Only the top needs deactivating, since Show leaves the entries below it inactive.
         disable(GetCurrent(layerName));
-        updateLayer(layerName);
         layer.list.Clear();
+        updateLayer(layerName);
     }
 
     public void ToggleEnabled(string layerName = layerDefaultName)

@@ -161,7 +161,7 @@ public class Requirement : MonoBehaviour
         
         float v;
 
-        float.TryParse(value, out v);
+        float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v);
 
         // Unparsable text parses as 0, and anything below 1 is raised to 1, so the target is at
         // least 1.

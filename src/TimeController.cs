@@ -33,6 +33,7 @@ public class TimeController : Singleton<TimeController> {
 	private int timeout = 3000;
 	private int timeoutCounter = -1;
 	private bool shouldClaim;
+	private HttpWebRequest request;
 
 	public string dataKey = "TIME_DATA";
 	public string encryptionKey = "ENCRYPTION_KEY_PLACEHOLDER";
@@ -130,7 +131,7 @@ public class TimeController : Singleton<TimeController> {
 			if (OnClaimOfflineTime != null) {
 				OnClaimOfflineTime (offlineDuration);
 			}
-			offlineDuration = 0;
+			this.offlineDuration = 0;
 		}
 	}
 
@@ -166,7 +167,8 @@ public class TimeController : Singleton<TimeController> {
 		}
 
 		isOnline = true;
-		offlineDuration = (float)(now - offlineStartTime).TotalSeconds;
+		// Nothing is owed when no offline period was ever recorded.
+		offlineDuration = offlineStartTime == DateTime.MinValue ? 0f : (float)(now - offlineStartTime).TotalSeconds;
 		day = now;
 
 		// The web callback runs on a thread-pool thread, so the claim is deferred to Update on the
@@ -190,7 +192,7 @@ public class TimeController : Singleton<TimeController> {
 	}
 
 	bool GetTimeAsyncFromServer(string server) {
-		HttpWebRequest request = WebRequest.Create (server) as HttpWebRequest;
+		request = WebRequest.Create (server) as HttpWebRequest;
 
 		if (request != null) {
 			// Milliseconds, counted down by Update; 3000 is about three seconds of frames.
@@ -207,7 +209,11 @@ public class TimeController : Singleton<TimeController> {
 			// deltaTime is in seconds, so this converts it to milliseconds.
 			timeoutCounter -= (int)(Time.deltaTime * 1000);
 			if (timeoutCounter < 0) {
+				// The timed-out request is dropped first, so its callback is ignored, and aborted.
+				HttpWebRequest timedOut = request;
+				request = null;
 				WebRequestFail ();
+				timedOut.Abort ();
 			}
 		}
 
@@ -220,6 +226,9 @@ public class TimeController : Singleton<TimeController> {
 	}
 
 	void FinishWebRequest(IAsyncResult result) {
+		if (result.AsyncState != request)
+			return;
+		timeoutCounter = -1;
 		try {
 			HttpWebResponse response = (result.AsyncState as HttpWebRequest).EndGetResponse(result) as HttpWebResponse;
 
@@ -227,16 +236,15 @@ public class TimeController : Singleton<TimeController> {
 				string dateTimeStr = response.GetResponseHeader ("Date");
 				// The HTTP Date header is in GMT; Convert gives local time and ToUniversalTime
 				// brings it back to UTC.
-				DateTime dateTime = Convert.ToDateTime(dateTimeStr).ToUniversalTime();
+				DateTime dateTime = Convert.ToDateTime(dateTimeStr, System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
 
 				WebRequestSuccess (dateTime);
 			}
+			response.Close ();
 		}
 		catch {
 			WebRequestFail ();
 		}
-
-		timeoutCounter = -1;
 	}
 
 	void WebRequestSuccess(DateTime dateTime) {

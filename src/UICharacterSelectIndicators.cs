@@ -36,9 +36,8 @@ public class UICharacterSelectIndicators : MonoBehaviour {
 				if (indicators.Count < _count) {
 					t_indicator.gameObject.SetActive(true);
 					
-					// Adds one dot more than needed: with 2 dots and count 4, three are made,
-					// giving 5.
-					for (int i = 0; i < _count - indicators.Count + 1; i++) {
+					// Adds the missing dots: with 2 dots and count 4, two are made, giving 4.
+					for (int i = indicators.Count; i < _count; i++) {
 						GameObject obj = (GameObject) Instantiate(t_indicator.gameObject);
 						obj.transform.SetParent(t_indicator.transform.parent);
 
@@ -82,6 +81,8 @@ public class UICharacterSelectIndicators : MonoBehaviour {
 
 		for (int i = 0; i < indicators.Count; i++) {
 			UISprite sprite = indicators[i];
+			// Dots past the count are hidden.
+			sprite.gameObject.SetActive(i < _count);
 
 			if (i == _index) {
 				sprite.spriteName = "cmp_page_on";

@@ -183,7 +183,7 @@ public class UILeaderboard : ETCUIObject
 	{
 		base.OnHide();	
 		
-		_isFriendPanelDisplayed = false;
+		isFriendPanelDisplayed = false;
 	}
 	
 	public void OnButtonFriendInvite()

@@ -6,7 +6,8 @@ using UnityEngine;
 /// </summary>
 public class UILotteryButton : MonoBehaviour {
 
-	private int _amount;
+	// Never a count of coins, so the first assignment always sets the button.
+	private int _amount = -1;
 
 	private int amount {
 		get { return _amount; }

@@ -60,7 +60,7 @@ public class UILotteryReveal : ETCUIObject {
 
 	public void OnButtonShare () {
 		// The framed reveal object is built before the capture so the screenshot camera sees it,
-		// and it is hidden once the texture comes back.
+		// and it is destroyed once the texture comes back.
 		ScreenShotLotteryReveal reveal = Singleton<ETCUIController>.instance.InstantiateUIObject("UITools/ScreenShotLotteryReveal").GetComponent<ScreenShotLotteryReveal>();
 		reveal.SetCharacter(character, 1);
 		Singleton<PYScreenShotController>.instance.TakeScreenShot(
@@ -68,7 +68,7 @@ public class UILotteryReveal : ETCUIObject {
 			Vector3.zero,
 			ETCConstants.ScreenShotSize,
 			delegate (Texture2D tex) {
-				reveal.gameObject.SetActive(false);
+				Destroy(reveal.gameObject);
 
 				AnalyticsManager.Instance.LogShareScreenshot(AnalyticsManager.ScreenshotLocation.LotteryReveal);
 				// The caption template has its name placeholder replaced by the localized

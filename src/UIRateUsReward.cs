@@ -15,7 +15,7 @@ public class UIRateUsReward : ETCPopUp {
 	}
 
 	public void OnButtonShare () {
-		// Builds the framed character object for the screenshot layer and hides it when the
+		// Builds the framed character object for the screenshot layer and destroys it when the
 		// capture comes back.
 		ScreenShotLotteryReveal reveal = Singleton<ETCUIController>.instance.InstantiateUIObject("UITools/ScreenShotLotteryReveal").GetComponent<ScreenShotLotteryReveal>();
 		reveal.SetCharacter(character, 1);
@@ -24,7 +24,7 @@ public class UIRateUsReward : ETCPopUp {
 			Vector3.zero,
 			ETCConstants.ScreenShotSize,
 			delegate (Texture2D tex) {
-				reveal.gameObject.SetActive(false);
+				Destroy(reveal.gameObject);
 
 				AnalyticsManager.Instance.LogShareScreenshot(AnalyticsManager.ScreenshotLocation.RateReward);
 				// The caption names the unlocked character, as the lottery reveal's share does.

@@ -177,6 +177,9 @@ namespace Game.Tests
 				Assert.Equal(1, planets.index);
 				Assert.True(planets.list[1].GetComponent<ETCPlanetCharacterSelect>().hasSelectedCharacter);
 				Assert.False(planets.list[0].GetComponent<ETCPlanetCharacterSelect>().hasSelectedCharacter);
+				// Six pages have six dots.
+				indicators.count = 6;
+				Assert.Equal(6, indicators.indicators.Count);
 			}
 		}
 

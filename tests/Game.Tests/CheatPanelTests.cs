@@ -125,6 +125,13 @@ namespace Game.Tests
 				Assert.Contains("TextFPS:  FPS: 60", game.Run("wait 1", "screen"));
 				Assert.NotEqual(offset, stars.GetTextureOffset("_MainTex").x);
 				Assert.NotEqual(angle, clouds.localEulerAngles.z);
+				// A run spread over a duration turns by its amount once.
+				var turn = clouds.GetComponent<PYTransform2D>();
+				turn.duration = 0.5f;
+				turn.interval = 100f;
+				angle = clouds.localEulerAngles.z;
+				game.Run("wait 1");
+				Assert.Equal(turn.amount.z, Mathf.DeltaAngle(angle, clouds.localEulerAngles.z), 2);
 
 				UnityEngine.Random.InitState(8);
 				game.Run("click ButtonStart", "wait 0.5");

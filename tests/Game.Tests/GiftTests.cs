@@ -89,19 +89,24 @@ namespace Game.Tests
 		{
 			using (var game = new GameSession())
 			{
-				// Gift.csv: FIRSTGIFT 0, GIFT_SMALL 60, GIFT_MEDIUM 30, GIFT_LARGE 10.
+				// Gift.csv: FIRSTGIFT 0, GIFT_SMALL 60, GIFT_MEDIUM 30, GIFT_LARGE 10; the same weights as
+				// fractions draw alike.
 				var list = new[] { "FIRSTGIFT", "GIFT_SMALL", "GIFT_MEDIUM", "GIFT_LARGE" }.Select(n => (ETCGiftData)Gifts.GetItem(n)).ToList();
-				var counts = new Dictionary<string, int>();
-				const int draws = 4000;
-				for (int i = 0; i < draws; i++)
+				foreach (float scale in new[] { 1f, 0.01f })
 				{
-					var name = DataConstants.GetRandomRarityItem(list).name;
-					counts[name] = (counts.TryGetValue(name, out int n) ? n : 0) + 1;
+					list.ForEach(g => g.SetRarity(g.GetRarity() * scale));
+					var counts = new Dictionary<string, int>();
+					const int draws = 4000;
+					for (int i = 0; i < draws; i++)
+					{
+						var name = DataConstants.GetRandomRarityItem(list).name;
+						counts[name] = (counts.TryGetValue(name, out int n) ? n : 0) + 1;
+					}
+					float sum = list.Sum(g => g.GetRarity());
+					Assert.False(counts.ContainsKey("FIRSTGIFT"));
+					foreach (var g in list.Skip(1))
+						Assert.InRange(counts[g.name] / (float)draws, g.GetRarity() / sum - 0.04f, g.GetRarity() / sum + 0.04f);
 				}
-				float sum = list.Sum(g => g.GetRarity());
-				Assert.False(counts.ContainsKey("FIRSTGIFT"));
-				foreach (var g in list.Skip(1))
-					Assert.InRange(counts[g.name] / (float)draws, g.GetRarity() / sum - 0.04f, g.GetRarity() / sum + 0.04f);
 			}
 		}
 	}

@@ -153,10 +153,11 @@ namespace Game.Tests
 			{
 				var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 				Directory.CreateDirectory(dir);
-				// Saved by an earlier session: Priya with her last known score, and a friend who has since left.
+				// Saved by an earlier session: Priya with her last known score, and a friend without a username
+				// who has since left.
 				var priya = new LBFriend(new UserProfile { ProfileId = "100002", FirstName = "Priya", LastName = "Nair", Username = "Priya Nair", AvatarLink = "" });
 				priya.UpdateRank("Default", 30f);
-				var gone = new LBFriend(new UserProfile { ProfileId = "100099", FirstName = "Old", LastName = "Friend", Username = "Old Friend", AvatarLink = "" });
+				var gone = new LBFriend(new UserProfile { ProfileId = "100099", FirstName = "Old", LastName = "Friend", AvatarLink = "" });
 				using (var file = File.Create(Path.Combine(dir, "friends.dat")))
 					new BinaryFormatter().Serialize(file, new Dictionary<string, LBFriend> { { priya.fb_id, priya }, { gone.fb_id, gone } });
 
@@ -200,9 +201,12 @@ namespace Game.Tests
 					Assert.Equal("Alex Moreno:6,Kenji Sato:2,Priya Nair:0,Tom Becker:0,Samantha Whitf...:0", Scores());
 					Assert.Equal("Kenji Sato", Profiles.GetFriendsBest().name);
 
-					// A login answer without ranks leaves the profile with none.
+					// A login answer without ranks leaves the profile with none, and a best score of 0.
+					float switchedBest = -1f;
+					Profiles.OnFacebookUserSwitched += best => switchedBest = best;
 					Profiles.HandleResponseFromLeaderboard("{\"response\":\"login\",\"code\":\"1800\",\"data\":{\"fb_id\":\"100001x\",\"auth_token\":\"t2\",\"rank\":null,\"friendscore\":[]}}");
 					Assert.Equal("", profile.GetRankScores());
+					Assert.Equal(0f, switchedBest);
 				}
 			});
 		}

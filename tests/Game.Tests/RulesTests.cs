@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -40,6 +41,48 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TablesAndPricesReadTheSameWhereCommaIsTheDecimalSeparator()
+		{
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (var game = new GameSession())
+				{
+					Assert.Equal(0.3f, Singleton<GameValueManager>.instance.GetValue("COIN_CHANCE"));
+					Assert.Equal(0.99, FUStoreManager.Instance.allProducts.First(p => p.ProductId == "soomlastoretest_nc_at1_item1").Price);
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
+		public void AScreenStackShowsAgainOnlyWhatItsTopCovered()
+		{
+			using (var game = new GameSession())
+			{
+				var stack = Singleton<PYUIController>.instance;
+				var shown = new List<bool>();
+				stack.OnLayerUpdate += (layer, isShow) => { if (layer.name == "test") shown.Add(isShow); };
+				var screens = new[] { "A", "B", "C" }.Select(n => new GameObject(n)).ToArray();
+				foreach (var screen in screens)
+					stack.Show(screen, "test");
+				// Hiding a covered screen leaves the top alone; going to the top keeps the stack.
+				stack.Hide(screens[1], "test");
+				Assert.Equal(new[] { false, false, true }, screens.Select(s => s.activeSelf));
+				stack.Goto(screens[2], "test");
+				Assert.Equal(screens[2], stack.GetCurrent("test"));
+				stack.Clear("test");
+				Assert.False(shown.Last());
+				// A screen loaded from a folder is found again by its path.
+				Assert.Same(stack.Preload("UI/UIStats", "test"), stack.Get("UI/UIStats", "test"));
+			}
+		}
+
+		[Fact]
 		public void ValueAndCurrencyChangesRaiseTheirEventsOnlyOnARealChange()
 		{
 			using (var game = new GameSession())
@@ -71,6 +114,10 @@ namespace Game.Tests
 				Assert.Equal(new[] { "changed 10", "short 20", "changed -30" }, events);
 				// Coins gained count in the stats; coins spent do not.
 				Assert.Equal(10, values.GetInt(V.STATS_TOTAL_COINS));
+				// The coin counter scrolls in unscaled time, so it gets there while time stands still.
+				Time.timeScale = 0;
+				coins.GainCurrency(Coin.COIN, 50);
+				Assert.Contains("LabelCoin: 50", game.Run("wait 1", "screen"));
 			}
 		}
 
@@ -117,6 +164,8 @@ namespace Game.Tests
 				Assert.InRange(timed.durationRemaining, 0.3f, 0.7f);
 				game.Run("wait 1");
 				Assert.False(timed.isActive);
+				// Running out pays nothing more.
+				Assert.Equal(25, coins.GetCurrency(Coin.COIN));
 				Assert.True(timed.Activate());
 
 				var instant = Singleton<BonusManager>.instance.GetBonus(BonusManager.BonusType.BONUS_COIN, 3);

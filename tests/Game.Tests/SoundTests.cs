@@ -62,17 +62,23 @@ namespace Game.Tests
 				game.Run("wait 1");
 				Assert.Equal(new[] { "music_menu" }, Playing());
 				Singleton<GameValueManager>.instance.SetBool(GameValueManager.GameValueType.IS_TUTORIAL_COMPLETE, true);
-				game.Run("click ButtonStart", "wait 1");
-				string track = Assert.Single(Playing());
-				Assert.StartsWith("music_gameplay_", track);
+				game.Run("click ButtonStart");
+				string track = Playing().Single(t => t.StartsWith("music_gameplay_"));
 				var run = Music(track);
-				// The continue screen starts no music and fades the run's out (slowly: it slows time).
+				// A track not played before fades in from silence over 0.3 s.
+				Assert.InRange(run.volume, 0.01f, 0.9f);
+				game.Run("wait 1");
+				Assert.Equal(new[] { track }, Playing());
+				// The continue screen starts no music and fades the run's out over 0.3 s of game time:
+				// 1.5 s, as it runs at a fifth of normal speed.
 				WaitFor(game, ETCGameController.GameState.GameContinue);
 				float volume = run.volume;
-				game.Run("wait 1");
+				game.Run("wait 0.5");
 				Assert.True(run.volume < volume);
 				Assert.Equal(new[] { track }, Playing());
-				// The run's track fades out over about 0.6 s; the game-over sound lasts 1.5 s.
+				game.Run("wait 0.6");
+				Assert.Empty(Playing());
+				// The game-over sound lasts 1.5 s.
 				WaitFor(game, ETCGameController.GameState.GameOver);
 				game.Run("wait 0.5");
 				Assert.Equal(new[] { "sfx_game_over" }, Playing());
